@@ -1,0 +1,102 @@
+using Newtonsoft.Json;
+using SQLite;
+using Songbook.Models;
+using Songbook.Services;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace Songbook.Data
+{
+    public class PlaylistDatabase : IPlaylistDatabase
+    {
+        // initializa database instance lazily
+        static readonly Lazy<SQLiteAsyncConnection> lazyInitializer = new Lazy<SQLiteAsyncConnection>(() =>
+        {
+            // The file name comes from the playlistsDb setting and is opened once for the whole
+            // app.
+            return DependencyService.Get<IDBInterface>().CreateConnection(AppSettingsManager.Settings["playlistsDb"]);
+        });
+
+        // Shared connection, created on first use
+        static SQLiteAsyncConnection Database => lazyInitializer.Value;
+        static bool initialized = false;
+
+        public PlaylistDatabase()
+        {
+            // Setup is not awaited, so a query can run before the Playlist table exists; the false
+            // argument is passed unchanged to SafeFireAndForget.
+            InitializeAsync().SafeFireAndForget(false);
+        }
+
+        async Task InitializeAsync()
+        {
+            if(!initialized)
+            {
+                // Skips setup when the connection already has a Playlist mapping, so WAL mode and
+                // table creation run only once per connection.
+                if(!Database.TableMappings.Any(m => m.MappedType.Name == typeof(Playlist).Name))
+                {
+                    await Database.EnableWriteAheadLoggingAsync().ConfigureAwait(false);
+                    await Database.CreateTablesAsync(CreateFlags.None, typeof(Playlist)).ConfigureAwait(false);
+                }
+                initialized = true;
+            }
+        }
+
+        // Get all the playlists
+        public Task<List<Playlist>> GetPlaylists()
+        {
+            return Database.Table<Playlist>().ToListAsync();
+        }
+
+        // Add a new playlist or UPDATE an existing playlist
+        public Task<int> SavePlaylist(Playlist playlist)
+        {
+            // An Id of 0 marks a playlist that has not been stored yet; any other value is treated
+            // as an existing row and updated.
+            if (playlist.Id == 0)
+            {
+                return Database.InsertAsync(playlist);
+            }
+            else
+            {
+                return Database.UpdateAsync(playlist);
+            }
+        }
+
+        // Remove playlist from database
+        public Task<int> RemovePlaylist(Playlist playlist)
+        {
+            return Database.DeleteAsync(playlist);
+        }
+
+        // Get all the playlist songs
+        public Task<List<PlaylistSong>> GetPlaylistSongs()
+        {
+            return Database.Table<PlaylistSong>().ToListAsync();
+        }
+
+        // Add a new playlist song or UPDATE an existing playlist song
+        public Task<int> SavePlaylistSong(PlaylistSong playlistSong)
+        {
+            // Same rule as for playlists: Id 0 inserts, any other Id updates.
+            if (playlistSong.Id == 0)
+            {
+                return Database.InsertAsync(playlistSong);
+            }
+            else
+            {
+                return Database.UpdateAsync(playlistSong);
+            }
+        }
+
+        // Remove playlist song from database
+        public Task<int> RemovePlaylistSong(PlaylistSong playlistSong)
+        {
+            return Database.DeleteAsync(playlistSong);
+        }
+    }
+}
