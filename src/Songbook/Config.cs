@@ -31,9 +31,9 @@ namespace SongBook {
                         // a fresh instance with the field defaults.
                         try {
                             String path = Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
-                            // Keeps the trailing backslash, so the path built below holds a
+                            // Keeps the trailing separator, so the path built below holds a
                             // doubled separator before the file name.
-                            path = path.Substring(0, path.LastIndexOf("\\") + 1);
+                            path = path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                             using (FileStream fs = new FileStream(path + "\\config.xml", FileMode.Open)) {
                                 XmlSerializer xs = new XmlSerializer(typeof(Config));
                                 instance = (Config)xs.Deserialize(fs);
@@ -58,7 +58,7 @@ namespace SongBook {
 
         public static void Save() {
             String path = Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
-            path = path.Substring(0, path.LastIndexOf("\\") + 1);
+            path = path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
             // FileMode.Create overwrites the whole file; if Instance was never read, instance is
             // null when serialized.
             using (FileStream fs = new FileStream(path + "\\config.xml", FileMode.Create)) {

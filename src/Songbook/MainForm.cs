@@ -167,7 +167,7 @@ namespace SongBook
 				| System.Windows.Forms.AnchorStyles.Right)));
 			this.bFindSong.Location = new System.Drawing.Point(61, 166);
 			this.bFindSong.Name = "bFindSong";
-			this.bFindSong.Size = new System.Drawing.Size(120, 20);
+			this.bFindSong.Size = new System.Drawing.Size(120, 22);
 			this.bFindSong.TabIndex = 0;
 			this.bFindSong.Text = "Поиск песни";
 			this.bFindSong.Click += new System.EventHandler(this.bFindSong_Click);
@@ -178,7 +178,7 @@ namespace SongBook
 				| System.Windows.Forms.AnchorStyles.Right)));
 			this.bFindChord.Location = new System.Drawing.Point(61, 192);
 			this.bFindChord.Name = "bFindChord";
-			this.bFindChord.Size = new System.Drawing.Size(120, 20);
+			this.bFindChord.Size = new System.Drawing.Size(120, 22);
 			this.bFindChord.TabIndex = 1;
 			this.bFindChord.Text = "Поиск аккорда";
 			this.bFindChord.Click += new System.EventHandler(this.bFindChord_Click);
@@ -189,7 +189,7 @@ namespace SongBook
 				| System.Windows.Forms.AnchorStyles.Right)));
 			this.bOptions.Location = new System.Drawing.Point(61, 218);
 			this.bOptions.Name = "bOptions";
-			this.bOptions.Size = new System.Drawing.Size(120, 20);
+			this.bOptions.Size = new System.Drawing.Size(120, 22);
 			this.bOptions.TabIndex = 2;
 			this.bOptions.Text = "Настройки";
 			this.bOptions.Click += new System.EventHandler(this.bOptions_Click);
@@ -206,7 +206,7 @@ namespace SongBook
 				| System.Windows.Forms.AnchorStyles.Right)));
 			this.bAbout.Location = new System.Drawing.Point(61, 244);
 			this.bAbout.Name = "bAbout";
-			this.bAbout.Size = new System.Drawing.Size(120, 20);
+			this.bAbout.Size = new System.Drawing.Size(120, 22);
 			this.bAbout.TabIndex = 3;
 			this.bAbout.Text = "О программе";
 			this.bAbout.Click += new System.EventHandler(this.bAbout_Click);
@@ -227,7 +227,7 @@ namespace SongBook
 				| System.Windows.Forms.AnchorStyles.Right)));
 			this.bExit.Location = new System.Drawing.Point(61, 270);
 			this.bExit.Name = "bExit";
-			this.bExit.Size = new System.Drawing.Size(120, 20);
+			this.bExit.Size = new System.Drawing.Size(120, 22);
 			this.bExit.TabIndex = 5;
 			this.bExit.Text = "Выход";
 			this.bExit.Click += new System.EventHandler(this.bExit_Click);

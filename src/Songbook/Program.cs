@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
-using ScreenOrientation;
-
 namespace SongBook
 {
     static class Program

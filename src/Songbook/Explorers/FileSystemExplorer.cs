@@ -21,8 +21,8 @@ namespace SongBook.Explorers
         {
             BeginEntryPath = Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
             // The root is the data folder beside the executable. The module path is cut after its
-            // last backslash, so "\Apps\SongBook.exe" gives "\Apps\data\".
-            BeginEntryPath = BeginEntryPath.Substring(0, BeginEntryPath.LastIndexOf(@"\") + 1) + @"data\";
+            // last directory separator, so "\Apps\SongBook.exe" gives "\Apps\data\".
+            BeginEntryPath = BeginEntryPath.Substring(0, BeginEntryPath.LastIndexOf(Path.DirectorySeparatorChar) + 1) + @"data\";
         }
 
         public string GetFullEntryPath
