@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using FileTypes;
@@ -29,7 +30,7 @@ namespace SongBook
 		private System.Windows.Forms.MainMenu mainMenu;
 		private System.Windows.Forms.MenuItem menuItemBack;
 		private OwnerDrawnListBox listBox;
-		private System.Windows.Forms.RichTextBox textBox;
+		internal SongView songView;
 
 		public OpenDialogForm()
 		{
@@ -55,7 +56,7 @@ namespace SongBook
 			listBox.CheckScrollbar();
 
 			songShown = false;
-			textBox.Visible = false;
+			songView.Visible = false;
 			listBox.Visible = true;
 			listBox.Focus();
 			menuItemBack.Text = "Закрыть";
@@ -93,8 +94,6 @@ namespace SongBook
 		private void ShowSong(string name)
 		{
 			string text = "";
-			textBox.Clear();
-			textBox.Font = new Font(FontFamily.GenericSansSerif, Config.Instance.FontSize);
 
 			if (explorer.ReadFile(name, ref text) == OperationResult.orOk)
 			{
@@ -117,22 +116,22 @@ namespace SongBook
 
 			songShown = true;
 			listBox.Visible = false;
-			textBox.Visible = true;
-			textBox.Select(0, 0);
+			songView.Visible = true;
 			menuItemBack.Text = "Назад";
 			Text = name;
 		}
 
 		/// <summary>
-		/// Writes the text into the song box: chords bold and dark red, comments italic and grey,
+		/// Writes the text into the song view: chords bold and dark red, comments italic and grey,
 		/// tabs in a fixed-width font, a variant break as a line; the marks themselves are not shown.
 		/// </summary>
 		private void ShowMarkedText(string text)
 		{
-			Font lyricsFont = textBox.Font;
+			Font lyricsFont = new Font(FontFamily.GenericSansSerif, Config.Instance.FontSize);
 			string[] pieces = text.Replace("\r\n", "\n").Split(SeparatingChar.chSIGN[0]);
 
-			AppendText(pieces[0], lyricsFont, Color.Black);
+			songView.Clear();
+			songView.Append(pieces[0], lyricsFont, Color.Black);
 			for (int i = 1; i < pieces.Length; i++)
 			{
 				string mark = pieces[i].Length > 0 ? pieces[i].Substring(0, 1) : "";
@@ -140,30 +139,23 @@ namespace SongBook
 				switch (mark)
 				{
 					case SeparatingChar.chSPAN_CHORD:
-						AppendText(piece, new Font(lyricsFont, FontStyle.Bold), Color.DarkRed);
+						songView.Append(piece, new Font(lyricsFont, FontStyle.Bold), Color.DarkRed);
 						break;
 					case SeparatingChar.chSPAN_COMMENT:
-						AppendText(piece, new Font(lyricsFont, FontStyle.Italic), Color.Gray);
+						songView.Append(piece, new Font(lyricsFont, FontStyle.Italic), Color.Gray);
 						break;
 					case SeparatingChar.chSPAN_TAB:
-						AppendText(piece, new Font(FontFamily.GenericMonospace, lyricsFont.Size), Color.DarkBlue);
+						songView.Append(piece, new Font(FontFamily.GenericMonospace, lyricsFont.Size), Color.DarkBlue);
 						break;
 					case SeparatingChar.chVARIANT:
-						AppendText(new string('─', 20) + piece, lyricsFont, Color.Gray);
+						songView.Append(new string('\u2500', 20) + piece, lyricsFont, Color.Gray);
 						break;
 					default:
-						AppendText(piece, lyricsFont, Color.Black);
+						songView.Append(piece, lyricsFont, Color.Black);
 						break;
 				}
 			}
-		}
-
-		private void AppendText(string text, Font font, Color color)
-		{
-			textBox.Select(textBox.TextLength, 0);
-			textBox.SelectionFont = font;
-			textBox.SelectionColor = color;
-			textBox.SelectedText = text;
+			songView.ShowText();
 		}
 
 		private void OpenSelectedEntry()
@@ -197,7 +189,7 @@ namespace SongBook
 			this.mainMenu = new System.Windows.Forms.MainMenu();
 			this.menuItemBack = new System.Windows.Forms.MenuItem();
 			this.listBox = new SongBook.OwnerDrawnControls.OwnerDrawnListBox();
-			this.textBox = new System.Windows.Forms.RichTextBox();
+			this.songView = new SongView();
 			this.SuspendLayout();
 			// 
 			// mainMenu
@@ -219,30 +211,137 @@ namespace SongBook
 			this.listBox.MouseUp += new System.Windows.Forms.MouseEventHandler(this.listBox_MouseUp);
 			this.listBox.KeyDown += new System.Windows.Forms.KeyEventHandler(this.listBox_KeyDown);
 			// 
-			// textBox
+			// songView
 			// 
-			this.textBox.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.textBox.Location = new System.Drawing.Point(0, 0);
-			this.textBox.Name = "textBox";
-			this.textBox.ReadOnly = true;
-			this.textBox.ScrollBars = System.Windows.Forms.RichTextBoxScrollBars.Both;
-			this.textBox.Size = new System.Drawing.Size(240, 268);
-			this.textBox.TabIndex = 1;
-			this.textBox.Visible = false;
-			this.textBox.WordWrap = false;
+			this.songView.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.songView.Location = new System.Drawing.Point(0, 0);
+			this.songView.Name = "songView";
+			this.songView.Size = new System.Drawing.Size(240, 268);
+			this.songView.TabIndex = 1;
+			this.songView.Visible = false;
 			// 
 			// OpenDialogForm
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
 			this.ClientSize = new System.Drawing.Size(240, 268);
-			this.Controls.Add(this.textBox);
+			this.Controls.Add(this.songView);
 			this.Controls.Add(this.listBox);
 			this.Menu = this.mainMenu;
 			this.MinimizeBox = false;
 			this.Name = "OpenDialogForm";
 			this.Text = "Поиск песни";
 			this.ResumeLayout(false);
+		}
+	}
+
+	/// <summary>
+	/// Shows a song as lines of pieces, each in its own font and colour, and scrolls it.
+	/// </summary>
+	internal class SongView : Panel
+	{
+		internal class Piece
+		{
+			public string Text;
+			public Font Font;
+			public Color Color;
+		}
+
+		private static readonly StringFormat Format = CreateFormat();
+
+		internal List<List<Piece>> Lines = new List<List<Piece>>();
+
+		public SongView()
+		{
+			AutoScroll = true;
+			BackColor = Color.White;
+			DoubleBuffered = true;
+		}
+
+		private static StringFormat CreateFormat()
+		{
+			StringFormat format = (StringFormat)StringFormat.GenericTypographic.Clone();
+			format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces | StringFormatFlags.NoWrap;
+			return format;
+		}
+
+		public void Clear()
+		{
+			Lines.Clear();
+			Lines.Add(new List<Piece>());
+		}
+
+		/// <summary>
+		/// A line break in the text starts a new line; a tab stands as four spaces.
+		/// </summary>
+		public void Append(string text, Font font, Color color)
+		{
+			string[] parts = text.Replace("\t", "    ").Split('\n');
+			for (int i = 0; i < parts.Length; i++)
+			{
+				if (i > 0)
+					Lines.Add(new List<Piece>());
+				if (parts[i] != "")
+					Lines[Lines.Count - 1].Add(new Piece { Text = parts[i], Font = font, Color = color });
+			}
+		}
+
+		/// <summary>
+		/// The text shown, without its fonts and colours.
+		/// </summary>
+		internal string ShownText
+		{
+			get
+			{
+				List<string> lines = Lines.ConvertAll(line => string.Concat(line.ConvertAll(piece => piece.Text).ToArray()));
+				return string.Join("\n", lines.ToArray());
+			}
+		}
+
+		/// <summary>
+		/// Sets the scroll area to the text's size and shows it from the top.
+		/// </summary>
+		public void ShowText()
+		{
+			SizeF size = DrawLines(null);
+			AutoScrollPosition = new Point(0, 0);
+			AutoScrollMinSize = new Size((int)size.Width + 1, (int)size.Height + 1);
+			Invalidate();
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			DrawLines(e.Graphics);
+		}
+
+		/// <summary>
+		/// Draws the lines when given a Graphics, and returns the size they take.
+		/// </summary>
+		private SizeF DrawLines(Graphics graphics)
+		{
+			using (Graphics measure = CreateGraphics())
+			{
+				float y = 0;
+				float width = 0;
+				foreach (List<Piece> line in Lines)
+				{
+					float x = 0;
+					float height = Font.GetHeight(measure);
+					foreach (Piece piece in line)
+					{
+						if (graphics != null)
+						{
+							using (Brush brush = new SolidBrush(piece.Color))
+								graphics.DrawString(piece.Text, piece.Font, brush, x + AutoScrollPosition.X, y + AutoScrollPosition.Y, Format);
+						}
+						x += measure.MeasureString(piece.Text, piece.Font, PointF.Empty, Format).Width;
+						height = Math.Max(height, piece.Font.GetHeight(measure));
+					}
+					width = Math.Max(width, x);
+					y += height;
+				}
+				return new SizeF(width, y);
+			}
 		}
 	}
 }

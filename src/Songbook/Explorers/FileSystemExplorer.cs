@@ -8,7 +8,8 @@ namespace SongBook.Explorers
 {
     class FileSystemExplorer : AbstractExplorer
     {
-        const Char Separator = '\\';
+        // The platform's separator: a backslash on the device.
+        static readonly Char Separator = Path.DirectorySeparatorChar;
 
         private string BeginEntryPath = "";
         
@@ -22,7 +23,7 @@ namespace SongBook.Explorers
             BeginEntryPath = Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
             // The root is the data folder beside the executable. The module path is cut after its
             // last directory separator, so "\Apps\SongBook.exe" gives "\Apps\data\".
-            BeginEntryPath = BeginEntryPath.Substring(0, BeginEntryPath.LastIndexOf(Path.DirectorySeparatorChar) + 1) + @"data\";
+            BeginEntryPath = BeginEntryPath.Substring(0, BeginEntryPath.LastIndexOf(Separator) + 1) + "data" + Separator;
         }
 
         public string GetFullEntryPath

@@ -360,6 +360,10 @@ namespace SongBook.OwnerDrawnControls
         protected override void OnPaint(PaintEventArgs e)
         {
             // look after the off-screen paining
+            // A paint can come before CheckScrollbar has made the bitmap, as when hiding the scroll
+            // bar repaints at once.
+            if (OffScreen == null)
+                return;
             Graphics g = Graphics.FromImage(OffScreen);
             // Clears the whole bitmap first so rows from the previous scroll position do not show
             // through.
