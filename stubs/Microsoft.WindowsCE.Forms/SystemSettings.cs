@@ -1,6 +1,6 @@
 // Stand-in for Microsoft.WindowsCE.Forms, the Pocket PC's forms assembly: only the screen
 // orientation that SongBook sets. There is no device screen to turn, so the value is kept and
-// each change is reported on standard error.
+// each change is reported on standard error; the first value set is a change too.
 using System;
 
 namespace Microsoft.WindowsCE.Forms
@@ -15,15 +15,16 @@ namespace Microsoft.WindowsCE.Forms
 
     public static class SystemSettings
     {
-        private static ScreenOrientation screenOrientation;
+        private static ScreenOrientation? screenOrientation;
 
         public static ScreenOrientation ScreenOrientation
         {
-            get { return screenOrientation; }
+            get { return screenOrientation ?? ScreenOrientation.Angle0; }
             set
             {
+                if (screenOrientation != value)
+                    Console.Error.WriteLine("device: screen orientation " + value);
                 screenOrientation = value;
-                Console.Error.WriteLine("device: screen orientation " + value);
             }
         }
     }
