@@ -47,16 +47,17 @@ public class CustomToolbarItem : ToolbarItem
                 return;
             }
 
-            // The Contains checks stop the item being added twice or removed when absent.
-            if ((bool)newvalue && !items.Contains(customItem))
+            // The Contains checks stop the item being added twice or removed when absent. They run
+            // with the queued change, so a show queued behind a hide still takes effect.
+            if ((bool)newvalue)
             {
                 // Queued on the main thread, so the toolbar changes only after this callback
                 // returns.
-                Device.BeginInvokeOnMainThread(() => items.Add(customItem));
+                Device.BeginInvokeOnMainThread(() => { if (!items.Contains(customItem)) items.Add(customItem); });
             }
-            else if (!(bool)newvalue && items.Contains(customItem))
+            else
             {
-                Device.BeginInvokeOnMainThread(() => items.Remove(customItem));
+                Device.BeginInvokeOnMainThread(() => { if (items.Contains(customItem)) items.Remove(customItem); });
             }
         }
     }

@@ -36,11 +36,11 @@ namespace Songbook.Data
             if(!initialized)
             {
                 // Skips setup when the connection already has a Playlist mapping, so WAL mode and
-                // table creation run only once per connection.
+                // the creation of both tables run only once per connection.
                 if(!Database.TableMappings.Any(m => m.MappedType.Name == typeof(Playlist).Name))
                 {
                     await Database.EnableWriteAheadLoggingAsync().ConfigureAwait(false);
-                    await Database.CreateTablesAsync(CreateFlags.None, typeof(Playlist)).ConfigureAwait(false);
+                    await Database.CreateTablesAsync(CreateFlags.None, typeof(Playlist), typeof(PlaylistSong)).ConfigureAwait(false);
                 }
                 initialized = true;
             }

@@ -186,11 +186,14 @@ namespace Songbook.Data
 
         public async Task SavePlaylist(Playlist playlist)
         {
+            // A rename has already changed the playlist's name, so its rows are found in the cache
+            // under the name stored before this save. The caches are refreshed only after every
+            // row is written.
+            var storedName = (await _playlistDatabase.GetPlaylists()).FirstOrDefault(x => x.Id == playlist.Id)?.Name;
+
             await _playlistDatabase.SavePlaylist(playlist);
 
-            // Rows are found by name in the cache. The caches are refreshed only after every row
-            // is written.
-            foreach (var song in PlaylistSongs.Where(x => x.Playlist == playlist.Name))
+            foreach (var song in PlaylistSongs.Where(x => x.Playlist == storedName))
             {
                 PlaylistSong playlistSong = new PlaylistSong()
                 {

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Mail;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Songbook.Models;
 using Songbook.Models.Base;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -31,10 +33,10 @@ namespace Songbook.PageModels
         public ContactFormPopupPageModel()
         {
             // The prompt popup sends its chosen action here; only "Send" opens the SMS composer,
-            // then all popups close.
+            // then all popups close. A form closed before takes no part: only the open one sends.
             MessagingCenter.Subscribe<string>(this, "SendSMS", async (action) =>
             {
-                if (action == "Send")
+                if (action == "Send" && PopupNavigation.Instance.PopupStack.Any(page => page.BindingContext == this))
                 {
                     await Sms.ComposeAsync(new SmsMessage(Message, Recipient));
 

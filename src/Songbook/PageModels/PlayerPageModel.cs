@@ -92,7 +92,7 @@ namespace Songbook.PageModels
                 await Task.Run(() => 
 				{
 					// Load data from SQLite DB
-					_songbookRepository.LoadSongs(); 
+					return _songbookRepository.LoadSongs(); 
 				});
 
 				// Playlist and toolbar controls stay off until a player with songs is set.

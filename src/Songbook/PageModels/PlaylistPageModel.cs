@@ -66,10 +66,11 @@ namespace Songbook.PageModels
             });
 
             // PromptPopupPageModel.Ok sends "DeletePlaylist" with the payload "Delete". Any other
-            // payload is ignored.
+            // payload is ignored, and so is the message in a page model whose page was left
+            // before: only the playlist page on screen deletes its playlist.
             MessagingCenter.Subscribe<string>(this, "DeletePlaylist", async (action) =>
             {
-                if (action == "Delete")
+                if (action == "Delete" && Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault()?.BindingContext == this)
                 {
                     // Removal runs first because the toast and both pops come after it.
                     await _songbookRepository.RemovePlaylist(Playlist);
