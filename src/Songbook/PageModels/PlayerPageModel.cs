@@ -45,10 +45,11 @@ namespace Songbook.PageModels
 			_userDialogs = userDialogs;
 
 			// The player popup sends this message. A new player reloads that player's songs.
-			// Picking the same player again only re-sorts the list that is already loaded.
+			// Picking the same player again only re-sorts the list that is already loaded; the
+			// popup makes new Player objects, so players are told apart by their code.
 			MessagingCenter.Subscribe<Player>(this, "PlayerSelected", async (player) =>
 			{
-				if (player != Player)
+				if (player.PlayerCode != Player?.PlayerCode)
 				{
 					_userDialogs.ShowLoading("Loading " + player.Name);
 					try
