@@ -58,6 +58,8 @@ namespace PhoneHost
                 Device.SetIdiom(TargetIdiom.Phone);
                 DependencyService.RegisterSingleton<ISystemResourcesProvider>(this);
                 UserDialogs.Instance = this;
+                // A phone starts an app with no popups open.
+                PopupNavigation.Instance.PopAllAsync();
                 var app = new Songbook.App();
                 app.SendStart();
             });
@@ -103,7 +105,7 @@ namespace PhoneHost
             if (error != null)
                 Write("! " + error.Message);
             if (Running)
-                Send(_ => Write(Render()), null);
+                Write(Render());
             lock (transcript)
                 return transcript.ToString();
         }
@@ -166,7 +168,17 @@ namespace PhoneHost
         /// </summary>
         private static Page TopPage => (Page)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? Navigation.CurrentPage;
 
+        /// <summary>
+        /// The screen as it is now, read on the main thread.
+        /// </summary>
         public string Render()
+        {
+            string screen = null;
+            Send(_ => screen = RenderScreen(), null);
+            return screen;
+        }
+
+        private string RenderScreen()
         {
             var screen = new StringBuilder();
             Page page = TopPage;

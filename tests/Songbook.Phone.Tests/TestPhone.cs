@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Linq;
+using Songbook.Models;
+using SQLite;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Songbook.Phone.Tests
+{
+    /// <summary>
+    /// Starts the app on the stand-in phone with a catalogue made for the tests. The app keeps
+    /// one connection to each database for the whole test run, so each start clears the
+    /// playlists and the saved default player instead of the files.
+    /// </summary>
+    internal static class TestPhone
+    {
+        public static readonly string DataFolder = Path.Combine(Path.GetTempPath(), "songbook-phone-tests-" + Environment.ProcessId);
+
+        static TestPhone()
+        {
+            // The test runner holds pool threads; without spares the app's timers fire late.
+            System.Threading.ThreadPool.SetMinThreads(16, 16);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+            Directory.CreateDirectory(DataFolder);
+            using (var catalogue = new SQLiteConnection(Path.Combine(DataFolder, "songs.db3")))
+            {
+                catalogue.CreateTable<Song>();
+                catalogue.DeleteAll<Song>();
+                catalogue.InsertAll(new[]
+                {
+                    Song("1001", "My Way", "Y", "Frank Sinatra", "98mini 98i 98pro(n) 98d"),
+                    Song("1002", "Yesterday", "", "The Beatles", "98mini 98i 98pro(n)"),
+                    Song("1010", "Dancing Queen", "Y", "ABBA", "98i 98pro(n)"),
+                    Song("1023", "Bohemian Rhapsody", "", "Queen", "98i 98d"),
+                    Song("1105", "Let It Be", "Y", "The Beatles", "98pro(n) 98d"),
+                    Song("1207", "Hotel California", "", "Eagles", "98mini 98d"),
+                    Song("1520", "Killing Me Softly", "Y", "Roberta Flack", "98i"),
+                });
+            }
+        }
+
+        private static Song Song(string id, string title, string surround, string artist, string player)
+        {
+            return new Song { SongID = id, Title = title, SurroundSound = surround, Artist = artist, Player = player };
+        }
+
+        /// <summary>
+        /// A restart keeps the playlists and preferences of the start before.
+        /// </summary>
+        public static PhoneHost.Phone Start(string defaultPlayer = null, bool restart = false)
+        {
+            // Page models of an earlier start still listen to messages until collected.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            string playlists = Path.Combine(DataFolder, "playlists.db3");
+            if (!restart && File.Exists(playlists))
+            {
+                using (var database = new SQLiteConnection(playlists))
+                {
+                    database.DeleteAll<Playlist>();
+                    database.DeleteAll<PlaylistSong>();
+                }
+            }
+            string preferences = Path.Combine(DataFolder, "preferences.txt");
+            if (!restart)
+                File.Delete(preferences);
+            if (defaultPlayer != null)
+                File.WriteAllText(preferences, "DefaultPlayer=" + defaultPlayer);
+
+            var phone = new PhoneHost.Phone();
+            phone.Start();
+            return phone;
+        }
+
+        /// <summary>
+        /// The numbered list items on the screen.
+        /// </summary>
+        public static string[] Items(string screen)
+        {
+            return screen.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^[> ]*\d+\. ")).ToArray();
+        }
+
+        public static string Last(string output)
+        {
+            return output.Substring(output.LastIndexOf("== ", StringComparison.Ordinal));
+        }
+    }
+}
