@@ -95,15 +95,8 @@ namespace PhoneHost
         {
             lock (transcript)
                 transcript.Clear();
-            Exception error = null;
-            Post(_ =>
-            {
-                try { action(); }
-                catch (Exception e) { error = e; }
-            }, null);
+            Post(_ => action(), null);
             WaitUntilIdle();
-            if (error != null)
-                Write("! " + error.Message);
             if (Running)
                 Write(Render());
             lock (transcript)
@@ -123,7 +116,7 @@ namespace PhoneHost
             while (working > 0 || queue.Count > 0 || DateTime.UtcNow - lastWork < QuietTime);
         }
 
-        // The main thread: runs what is posted to it, one thing at a time.
+        // The main thread: runs what is posted to it, one thing at a time; what fails is shown.
         private void RunMainThread()
         {
             SetSynchronizationContext(this);

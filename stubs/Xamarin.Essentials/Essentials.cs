@@ -15,7 +15,7 @@ namespace Xamarin.Essentials
     {
         private static readonly object preferencesLock = new object();
 
-        private static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "preferences.txt");
+        private static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "preferences.txt");
 
         public static string Get(string key, string defaultValue)
         {
@@ -31,7 +31,6 @@ namespace Xamarin.Essentials
             {
                 Dictionary<string, string> preferences = Read();
                 preferences[key] = value;
-                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
                 File.WriteAllLines(FilePath, preferences.Select(p => p.Key + "=" + p.Value));
             }
         }

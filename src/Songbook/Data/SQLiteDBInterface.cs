@@ -15,8 +15,7 @@ namespace Songbook.Data
     {
         public SQLiteAsyncConnection CreateConnection(string sqliteFilename)
         {
-            string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            Directory.CreateDirectory(folder);
+            string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
             return new SQLiteAsyncConnection(Path.Combine(folder, sqliteFilename));
         }
     }
