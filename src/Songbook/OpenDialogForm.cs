@@ -303,7 +303,9 @@ namespace SongBook
 		/// </summary>
 		public void ShowText()
 		{
-			SizeF size = DrawLines(null);
+			SizeF size;
+			using (Graphics graphics = CreateGraphics())
+				size = DrawLines(graphics, false);
 			AutoScrollPosition = new Point(0, 0);
 			AutoScrollMinSize = new Size((int)size.Width + 1, (int)size.Height + 1);
 			Invalidate();
@@ -311,37 +313,35 @@ namespace SongBook
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
-			DrawLines(e.Graphics);
+			DrawLines(e.Graphics, true);
 		}
 
 		/// <summary>
-		/// Draws the lines when given a Graphics, and returns the size they take.
+		/// Measures the lines on the Graphics, draws them there when asked, and returns the size
+		/// they take.
 		/// </summary>
-		private SizeF DrawLines(Graphics graphics)
+		private SizeF DrawLines(Graphics graphics, bool draw)
 		{
-			using (Graphics measure = CreateGraphics())
+			float y = 0;
+			float width = 0;
+			foreach (List<Piece> line in Lines)
 			{
-				float y = 0;
-				float width = 0;
-				foreach (List<Piece> line in Lines)
+				float x = 0;
+				float height = Font.GetHeight(graphics);
+				foreach (Piece piece in line)
 				{
-					float x = 0;
-					float height = Font.GetHeight(measure);
-					foreach (Piece piece in line)
+					if (draw)
 					{
-						if (graphics != null)
-						{
-							using (Brush brush = new SolidBrush(piece.Color))
-								graphics.DrawString(piece.Text, piece.Font, brush, x + AutoScrollPosition.X, y + AutoScrollPosition.Y, Format);
-						}
-						x += measure.MeasureString(piece.Text, piece.Font, PointF.Empty, Format).Width;
-						height = Math.Max(height, piece.Font.GetHeight(measure));
+						using (Brush brush = new SolidBrush(piece.Color))
+							graphics.DrawString(piece.Text, piece.Font, brush, x + AutoScrollPosition.X, y + AutoScrollPosition.Y, Format);
 					}
-					width = Math.Max(width, x);
-					y += height;
+					x += graphics.MeasureString(piece.Text, piece.Font, PointF.Empty, Format).Width;
+					height = Math.Max(height, piece.Font.GetHeight(graphics));
 				}
-				return new SizeF(width, y);
+				width = Math.Max(width, x);
+				y += height;
 			}
+			return new SizeF(width, y);
 		}
 	}
 }
