@@ -859,11 +859,12 @@ namespace Chords
         }
         /// <summary>
         /// Greedy search over 12 shifts. It puts one fret on each following string per required
-        /// step and appends each result to FullText.
+        /// step and adds each result to the lines that ToString prints.
         /// </summary>
         public void FindLayouts()
         {
             FullText = "";
+            fullText.Clear();
 
             //обязательные ноты. они удаляются по мере добавления нот на гриф
             List<NoteHandler> NecessaryNotes = new List<NoteHandler>();
@@ -885,6 +886,7 @@ namespace Chords
                     bool EnableNotNecessaryNote = true;
 
                     //заполняем обязательные ноты
+                    NecessaryNotes.Clear();
                     for (int j = 0; j < ChE.Steps.Count; j++)
                         NecessaryNotes.Add(ChE.Steps[j].Note + ChE.NoteMain);
 
@@ -973,6 +975,7 @@ namespace Chords
                     if (!EnableNotNecessaryNote)
                     {
                         //printing the resulting layout
+                        FullText = "";
                         for (int j = GT.Notes.Count - 1; j >= 0; j--)
                         {
                             if (Numbs[j] == -1)
@@ -981,7 +984,7 @@ namespace Chords
                                 FullText += (i + Numbs[j]).ToString() + " ";
                         }
 
-                        FullText += "\r\n";
+                        fullText.Add(FullText);
                     }
                     #endregion
 

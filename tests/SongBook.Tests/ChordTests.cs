@@ -171,5 +171,26 @@ namespace SongBook.Tests
             string[] frets = shape.Split(' ');
             Assert.Contains(layout.Layout, found => found.Select((fret, s) => frets[s] == "*" || frets[s] == fret.ToString()).All(same => same));
         }
+
+        /// <summary>
+        /// The greedy search prints its shapes from the highest string down; each takes a note of
+        /// the chord at most once.
+        /// </summary>
+        [Fact]
+        public void GreedySearchShapesReachToStringWithoutRepeatedNotes()
+        {
+            var layout = new ChordLayout();
+            layout.ChE.ExtractChord("G7");
+            layout.FindLayouts();
+            string[] lines = layout.ToString().Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal("EHGDAE", lines[0]);
+            Assert.Contains("x x x 5 2 1 ", lines);
+            int[] openNotes = { 28, 23, 19, 14, 9, 4 };
+            foreach (string line in lines.Skip(1))
+            {
+                int[] notes = line.Trim().Split(' ').Select((fret, s) => fret == "x" ? -1 : (openNotes[s] + int.Parse(fret)) % 12).Where(n => n >= 0).ToArray();
+                Assert.True(notes.Distinct().Count() == notes.Length, line);
+            }
+        }
     }
 }
