@@ -69,10 +69,10 @@ namespace FileTypes
 			this.m_modifiedText = this.m_text.Replace("\r", "");
 			// A '>' chord line directly above a labelled or parenthesised line is swapped below
 			// the label, so the label stays at line start for the comment patterns.
-			Regex regex = new Regex("^(>.*)$\\n^([^\\t:]+:|\\([^\\)]+\\)\\t)", RegexOptions.Multiline);
+			Regex regex = new Regex("^(>.*)$\\n^([^\\t\\n:]+:|\\([^\\)]+\\)\\t)", RegexOptions.Multiline);
 			this.m_modifiedText = regex.Replace(this.m_modifiedText, "$2$1\n");
-			regex = new Regex("^([^\\t:]+:|\\([^\\)]+\\)\\t)", RegexOptions.Multiline);
-			// Puts each label on its own line, followed by a tab.
+			regex = new Regex("^([^\\t\\n:]+:|\\([^\\)]+\\)\\t)", RegexOptions.Multiline);
+			// Puts each label on its own line, followed by a tab. A label ends within its own line.
 			this.m_modifiedText = regex.Replace(this.m_modifiedText, "$1\t\n");
 			regex = new Regex(this.rxCHOORD1, RegexOptions.Multiline);
 			this.m_modifiedText = regex.Replace(this.m_modifiedText, string.Concat(new string[]
