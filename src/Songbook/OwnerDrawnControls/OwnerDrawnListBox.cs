@@ -103,10 +103,7 @@ namespace SongBook.OwnerDrawnControls
             set
             {
                 selectedIndex = value;
-                if (SelectedIndexChanged != null)
-                {
-                    SelectedIndexChanged(this, EventArgs.Empty);
-                }
+                OnSelectedIndexChanged(EventArgs.Empty);
             }
         }
 
@@ -231,7 +228,8 @@ namespace SongBook.OwnerDrawnControls
                     break;
                 // move to top
                 case Keys.Home:
-                    SelectedIndex = 0;
+                    // An empty list gives -1, which means no selection.
+                    SelectedIndex = Math.Min(0, items.Count - 1);
                     EnsureVisible(SelectedIndex);
                     Refresh();
                     break;
@@ -282,6 +280,8 @@ namespace SongBook.OwnerDrawnControls
         public void CheckScrollbar()
         {
             int fitCount;
+            // The bitmap being replaced is disposed once the new one is in place.
+            Bitmap oldOffScreen = offScreen;
             // number of items to fit onto the screen
             Size cSize = ClientSize;
                 // Counts whole rows only, so a partial row at the bottom is not counted, e.g. 248
@@ -308,6 +308,8 @@ namespace SongBook.OwnerDrawnControls
                 vs.LargeChange = items.Count;
                 offScreen = new Bitmap(ClientSize.Width - 1, ClientSize.Height - 2);
             }
+            if (oldOffScreen != null)
+                oldOffScreen.Dispose();
             // Value goes to 0 before Maximum shrinks, so it stays inside the scroll bar range.
             // Every check also scrolls back to the top. An empty list leaves Maximum at -1.
             vs.Value = 0;
@@ -367,7 +369,8 @@ namespace SongBook.OwnerDrawnControls
             Graphics g = Graphics.FromImage(OffScreen);
             // Clears the whole bitmap first so rows from the previous scroll position do not show
             // through.
-            g.FillRectangle(new SolidBrush(BackColor), ClientRectangle);
+            using (Brush backBrush = new SolidBrush(BackColor))
+                g.FillRectangle(backBrush, ClientRectangle);
 
             // basic top position of item is Yto start with
             int y = 0;
@@ -386,13 +389,14 @@ namespace SongBook.OwnerDrawnControls
 
                     // The item text doubles as a font face name. Selected rows and plain items use
                     // this font; unselected ListItems use their own Font and ForeColor instead.
-                    Font font = new Font(Items[i].ToString(), FONT_SIZE, FontStyle.Regular);
+                    Font rowFont = new Font(Items[i].ToString(), FONT_SIZE, FontStyle.Regular);
+                    Font font = rowFont;
                     Color color;
                     // check for the selected item
                     if (i == SelectedIndex)
                     {
                         // The highlight stops short of the scroll bar when it is visible.
-                        g.FillRectangle(new SolidBrush(SystemColors.Highlight), 1, y + 1, ClientSize.Width - (VScrollBar.Visible ? VScrollBar.Width : 2), ItemHeight);
+                        g.FillRectangle(SystemBrushes.Highlight, 1, y + 1, ClientSize.Width - (VScrollBar.Visible ? VScrollBar.Width : 2), ItemHeight);
                         color = CalcTextColor(SystemColors.Highlight);
                     }
                     else
@@ -418,7 +422,9 @@ namespace SongBook.OwnerDrawnControls
                             x += image.Width;
                         }
                     }
-                    g.DrawString(Items[i].ToString(), font, new SolidBrush(color), x, y);
+                    using (Brush textBrush = new SolidBrush(color))
+                        g.DrawString(Items[i].ToString(), font, textBrush, x, y);
+                    rowFont.Dispose();
                     y += ItemHeight;
                 }
             }
@@ -433,7 +439,7 @@ namespace SongBook.OwnerDrawnControls
         protected override void OnPaintBackground(PaintEventArgs e)
         {
             // Only the border is drawn here. The interior is covered by the bitmap in OnPaint.
-            e.Graphics.DrawRectangle(new Pen(Color.Black), 0, 0, ClientSize.Width - 1, ClientSize.Height - 1);
+            e.Graphics.DrawRectangle(Pens.Black, 0, 0, ClientSize.Width - 1, ClientSize.Height - 1);
         }
         #region mouse handling
         private MouseEventArgs mouseE;          // hold the event data when the mouse is pressed down
@@ -493,7 +499,8 @@ namespace SongBook.OwnerDrawnControls
                 // For a tap, base MouseDown, the selection change and base MouseUp are delivered
                 // in that order, so a drag never changes the selection.
                 base.OnMouseDown(mouseE);
-                SelectedIndex = sIndex;
+                // A tap below the last item selects nothing.
+                SelectedIndex = sIndex < items.Count ? sIndex : -1;
                 Refresh();
                 base.OnMouseUp(e);
             }
@@ -523,7 +530,7 @@ namespace SongBook.OwnerDrawnControls
                 }
 
                 // check that we are moving
-                if (newVS == 0)
+                if (newVS == vs.Value)
                 {
                     return;
                 }
