@@ -140,9 +140,8 @@ namespace SongBook.Explorers
             try
             {
                 // Song files are read with code page 1251.
-                StreamReader StreamRead = new StreamReader(BeginEntryPath + EntryPath + FileName, Encoding.GetEncoding(1251));
-
-                Text = StreamRead.ReadToEnd();
+                using (StreamReader StreamRead = new StreamReader(BeginEntryPath + EntryPath + FileName, Encoding.GetEncoding(1251)))
+                    Text = StreamRead.ReadToEnd();
             }
             catch (Exception exc)
             {
