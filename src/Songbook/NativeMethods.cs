@@ -32,11 +32,17 @@ namespace SongBook
         /// such as "BKL1:".
         /// </summary>
         public static uint POWER_NAME = 0x00000001;
-        
+
+        /// <summary>
+        /// The backlight requirement that setBackLightOn holds, until it is released.
+        /// </summary>
+        private static IntPtr backLightRequirement = IntPtr.Zero;
         
         /// <summary>
         /// Because of Conditional("PocketPC"), calls to these methods are compiled only where that
-        /// symbol is defined. They must return void.
+        /// symbol is defined. They must return void. SetPowerRequirement returns the handle that
+        /// ReleasePowerRequirement takes back, so it has no such attribute; it is called only in
+        /// this file, which defines PocketPC.
         /// </summary>
         [DllImport("coredll.dll")]
         [Conditional("PocketPC")]
@@ -51,8 +57,7 @@ namespace SongBook
             );
 
         [DllImport("coredll.dll", SetLastError = true)]
-        [Conditional("PocketPC")]
-        internal static extern void SetPowerRequirement(
+        internal static extern IntPtr SetPowerRequirement(
             string DeviceName,
             DevicePowerState State,
             uint dwDeviceFlags,
@@ -60,15 +65,29 @@ namespace SongBook
             ulong Reserved                      // Reserved, set to 0.
             );
 
+        [DllImport("coredll.dll", SetLastError = true)]
+        internal static extern uint ReleasePowerRequirement(IntPtr hPowerReq);
+
         /// <summary>
-        /// Asks for the "BKL1:" backlight device to be held at full power (D0). Any exception is
-        /// swallowed, so the caller goes on as before.
+        /// Gives back the backlight requirement held by setBackLightOn, if any.
+        /// </summary>
+        private static void releaseBackLight()
+        {
+            if (backLightRequirement != IntPtr.Zero)
+                ReleasePowerRequirement(backLightRequirement);
+            backLightRequirement = IntPtr.Zero;
+        }
+
+        /// <summary>
+        /// Asks for the "BKL1:" backlight device to be held at full power (D0), in place of a
+        /// requirement held before. Any exception is swallowed, so the caller goes on as before.
         /// </summary>
         public static void setBackLightOn()
         {
             try
             {
-                SetPowerRequirement(
+                releaseBackLight();
+                backLightRequirement = SetPowerRequirement(
                     "BKL1:",
                     DevicePowerState.D0,
                     POWER_NAME,
@@ -83,13 +102,14 @@ namespace SongBook
         }
 
         /// <summary>
-        /// Makes the same backlight request with Unspecified instead of D0. Exceptions are
-        /// swallowed here too.
+        /// Releases the backlight requirement held by setBackLightOn and makes the same request with
+        /// Unspecified instead of D0. Exceptions are swallowed here too.
         /// </summary>
         public static void setBackLightUnspecified()
         {
             try
             {
+                releaseBackLight();
                 SetPowerRequirement(
                     "BKL1:",
                     DevicePowerState.Unspecified,

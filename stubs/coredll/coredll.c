@@ -17,10 +17,20 @@ void SystemIdleTimerReset(void)
     fprintf(stderr, "device: SystemIdleTimerReset()\n");
 }
 
-void SetPowerRequirement(const char *device, int state, uint32_t flags, const char *name, uint64_t reserved)
+/* Each requirement gets a handle of its own, a number counted from 1. */
+void *SetPowerRequirement(const char *device, int state, uint32_t flags, const char *name, uint64_t reserved)
 {
-    fprintf(stderr, "device: SetPowerRequirement(%s, %s, 0x%x, %s, %llu)\n", device ? device : "null",
-            power_state(state), flags, name ? name : "null", (unsigned long long)reserved);
+    static uintptr_t requirements = 0;
+    requirements++;
+    fprintf(stderr, "device: SetPowerRequirement(%s, %s, 0x%x, %s, %llu) = %lu\n", device ? device : "null",
+            power_state(state), flags, name ? name : "null", (unsigned long long)reserved, (unsigned long)requirements);
+    return (void *)requirements;
+}
+
+uint32_t ReleasePowerRequirement(void *requirement)
+{
+    fprintf(stderr, "device: ReleasePowerRequirement(%lu)\n", (unsigned long)(uintptr_t)requirement);
+    return 0;
 }
 
 void SetDevicePower(const char *device, int flags, int state)

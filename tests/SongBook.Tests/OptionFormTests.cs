@@ -43,6 +43,8 @@ namespace SongBook.Tests
             SystemSettings.ScreenOrientation = ScreenOrientation.Angle0;
             string reports = DeviceReports(() =>
             {
+                // As the start holds the backlight with the saved option.
+                NativeMethods.setBackLightOn();
                 using (OptionForm form = new OptionForm())
                 {
                     form.Show();
@@ -51,6 +53,7 @@ namespace SongBook.Tests
                 }
             });
             Assert.Contains("SetPowerRequirement(BKL1:, Unspecified", reports);
+            Assert.Matches(@"SetPowerRequirement\(BKL1:, D0, [^\n]* = (\d+)\n(.|\n)*ReleasePowerRequirement\(\1\)", reports);
             Assert.Equal(ScreenOrientation.Angle0, SystemSettings.ScreenOrientation);
 
             Config.Reload();
