@@ -82,6 +82,12 @@ namespace SongBook.Tests
 
                     Open(form, "Народные");
                     Assert.Equal(new[] { "..", "Берёза" }, Entries(form));
+                    OwnerDrawnListBox list = Get<OwnerDrawnListBox>(form, "listBox");
+                    var below = new MouseEventArgs(MouseButtons.Left, 1, 10, list.ItemHeight * 3, 0);
+                    Call(list, "OnMouseDown", below);
+                    Call(list, "OnMouseUp", below);
+                    Assert.Equal(-1, list.SelectedIndex);
+                    Assert.False(view.Visible);
                     Open(form, "Берёза");
                     Assert.True(view.Visible);
                     Assert.Equal("Слова народные\nAm      E\nВо поле берёза стояла,\nВо Dmполе кудрявая стояла.\nПрипев:\nЛюли, люли, стояла.\n" + new string('\u2500', 20) + "\n|---0---2---|\n", view.ShownText);
@@ -178,6 +184,7 @@ namespace SongBook.Tests
         [InlineData(">\tAm  C/G", "{C:Am}  {C:C/G}")]
         [InlineData("\tВо <Dm>поле", "Во {C:Dm}поле")]
         [InlineData("Припев:\tЛюли", "{K:Припев:}\r\nЛюли")]
+        [InlineData(">\tAm\n!тихо\nПрипев:\tЛюли", "{C:Am}\r\n{K:тихо}\r\n{K:Припев:}\r\nЛюли")]
         [InlineData("(2 раза)\tЛюли", "{K:(2 раза)}\r\nЛюли")]
         [InlineData("!Слова народные", "{K:Слова народные}")]
         [InlineData("\tБой [6-5-4] вниз", "Бой {T:6-5-4} вниз")]
