@@ -23,12 +23,14 @@ namespace Songbook.Data
         // Shared connection, created on first use
         static SQLiteAsyncConnection Database => lazyInitializer.Value;
         static bool initialized = false;
+        readonly Task initialization;
 
         public PlaylistDatabase()
         {
-            // Setup is not awaited, so a query can run before the Playlist table exists; the false
+            // Setup is not awaited here, so each query waits for it before it runs; the false
             // argument is passed unchanged to SafeFireAndForget.
-            InitializeAsync().SafeFireAndForget(false);
+            initialization = InitializeAsync();
+            initialization.SafeFireAndForget(false);
         }
 
         async Task InitializeAsync()
@@ -47,56 +49,62 @@ namespace Songbook.Data
         }
 
         // Get all the playlists
-        public Task<List<Playlist>> GetPlaylists()
+        public async Task<List<Playlist>> GetPlaylists()
         {
-            return Database.Table<Playlist>().ToListAsync();
+            await initialization;
+            return await Database.Table<Playlist>().ToListAsync();
         }
 
         // Add a new playlist or UPDATE an existing playlist
-        public Task<int> SavePlaylist(Playlist playlist)
+        public async Task<int> SavePlaylist(Playlist playlist)
         {
+            await initialization;
             // An Id of 0 marks a playlist that has not been stored yet; any other value is treated
             // as an existing row and updated.
             if (playlist.Id == 0)
             {
-                return Database.InsertAsync(playlist);
+                return await Database.InsertAsync(playlist);
             }
             else
             {
-                return Database.UpdateAsync(playlist);
+                return await Database.UpdateAsync(playlist);
             }
         }
 
         // Remove playlist from database
-        public Task<int> RemovePlaylist(Playlist playlist)
+        public async Task<int> RemovePlaylist(Playlist playlist)
         {
-            return Database.DeleteAsync(playlist);
+            await initialization;
+            return await Database.DeleteAsync(playlist);
         }
 
         // Get all the playlist songs
-        public Task<List<PlaylistSong>> GetPlaylistSongs()
+        public async Task<List<PlaylistSong>> GetPlaylistSongs()
         {
-            return Database.Table<PlaylistSong>().ToListAsync();
+            await initialization;
+            return await Database.Table<PlaylistSong>().ToListAsync();
         }
 
         // Add a new playlist song or UPDATE an existing playlist song
-        public Task<int> SavePlaylistSong(PlaylistSong playlistSong)
+        public async Task<int> SavePlaylistSong(PlaylistSong playlistSong)
         {
+            await initialization;
             // Same rule as for playlists: Id 0 inserts, any other Id updates.
             if (playlistSong.Id == 0)
             {
-                return Database.InsertAsync(playlistSong);
+                return await Database.InsertAsync(playlistSong);
             }
             else
             {
-                return Database.UpdateAsync(playlistSong);
+                return await Database.UpdateAsync(playlistSong);
             }
         }
 
         // Remove playlist song from database
-        public Task<int> RemovePlaylistSong(PlaylistSong playlistSong)
+        public async Task<int> RemovePlaylistSong(PlaylistSong playlistSong)
         {
-            return Database.DeleteAsync(playlistSong);
+            await initialization;
+            return await Database.DeleteAsync(playlistSong);
         }
     }
 }

@@ -21,11 +21,14 @@ namespace Songbook.Data
 
         static SQLiteAsyncConnection Database => lazyInitializer.Value;
         static bool initialized = false;
+        readonly Task initialization;
 
         public SongDatabase()
         {
-            // Not awaited. The constructor returns before the table setup finishes.
-            InitializeAsync().SafeFireAndForget(false);
+            // Not awaited. The constructor returns before the table setup finishes, so each
+            // query waits for it first.
+            initialization = InitializeAsync();
+            initialization.SafeFireAndForget(false);
         }
 
         async Task InitializeAsync()
@@ -43,9 +46,10 @@ namespace Songbook.Data
             }
         }
 
-        public Task<List<Song>> GetSongs()
+        public async Task<List<Song>> GetSongs()
         {
-            return Database.Table<Song>().ToListAsync();
+            await initialization;
+            return await Database.Table<Song>().ToListAsync();
         }
     }
 }
