@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using Rg.Plugins.Popup.Services;
 using Songbook.Models;
 using SQLite;
+using Xamarin.Forms;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -79,6 +83,35 @@ namespace Songbook.Phone.Tests
         public static string[] Items(string screen)
         {
             return screen.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^[> ]*\d+\. ")).ToArray();
+        }
+
+        /// <summary>
+        /// Takes the action and checks that the app did on the phone's main thread what a phone
+        /// wants there: the player and playlist messages, and the changes of open popups' page
+        /// models.
+        /// </summary>
+        public static string DoOnMainThread(PhoneHost.Phone phone, string action)
+        {
+            var offMainThread = new List<string>();
+            var listener = new object();
+            void Check(string what) { if (Device.IsInvokeRequired) lock (offMainThread) offMainThread.Add(what); }
+            MessagingCenter.Subscribe<Player>(listener, "PlayerSelected", p => Check("PlayerSelected"));
+            MessagingCenter.Subscribe<Playlist>(listener, "PlaylistSelected", p => Check("PlaylistSelected"));
+            PropertyChangedEventHandler changed = (sender, e) => Check(e.PropertyName);
+            var popups = PopupNavigation.Instance.PopupStack.Select(p => p.BindingContext).OfType<INotifyPropertyChanged>().ToList();
+            popups.ForEach(p => p.PropertyChanged += changed);
+            try
+            {
+                string shown = phone.Do(action);
+                Assert.Empty(offMainThread);
+                return shown;
+            }
+            finally
+            {
+                popups.ForEach(p => p.PropertyChanged -= changed);
+                MessagingCenter.Unsubscribe<Player>(listener, "PlayerSelected");
+                MessagingCenter.Unsubscribe<Playlist>(listener, "PlaylistSelected");
+            }
         }
 
         public static string Last(string output)

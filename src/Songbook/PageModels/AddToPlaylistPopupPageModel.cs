@@ -43,7 +43,7 @@ namespace Songbook.PageModels
             {
                 if (!string.IsNullOrEmpty(playlist.Name))
                 {
-                    await Task.Run(() => Playlists = _songbookRepository.LoadPlaylists(Player));
+                    Playlists = await Task.Run(() => _songbookRepository.LoadPlaylists(Player));
                 }
             });
         }
@@ -66,8 +66,8 @@ namespace Songbook.PageModels
             Title = objects[2] as string;
 
             // Loading runs off the UI thread; the Playlists setter then raises its change notice
-            // from that thread.
-            await Task.Run(() => Playlists = _songbookRepository.LoadPlaylists(Player));
+            // back on the UI thread.
+            Playlists = await Task.Run(() => _songbookRepository.LoadPlaylists(Player));
 
             CreatePlaylistCommand = new Command(async () => await CreatePlaylist());
         }
@@ -78,7 +78,7 @@ namespace Songbook.PageModels
         /// </summary>
         private async Task AddToPlaylist(Playlist playlist)
         {
-            await Task.Run(async () =>
+            await Device.InvokeOnMainThreadAsync(async () =>
             {
                 if (await _songbookRepository.InsertSongToPlaylist(playlist.Name, Song.SongID))
                 {

@@ -59,7 +59,7 @@ namespace Songbook.PageModels
 
         private async Task SavePlayist()
         {
-            await Task.Run(async () =>
+            await Device.InvokeOnMainThreadAsync(async () =>
             {
                 if (string.IsNullOrEmpty(Playlist.Name.Text))
                 {

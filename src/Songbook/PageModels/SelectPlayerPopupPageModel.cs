@@ -151,7 +151,7 @@ namespace Songbook.PageModels
         async Task SelectPlayer()
         {
 
-            await Task.Run(async () =>
+            await Device.InvokeOnMainThreadAsync(async () =>
             {
                 // Position indexes into Players, so it must be in range. Listeners get the chosen
                 // Player through "PlayerSelected" before the popup closes.
