@@ -22,7 +22,7 @@ namespace Songbook.Phone.Tests
         {
             var phone = Start();
             phone.Do("select 2");
-            string shown = phone.Do("tap SELECT");
+            string shown = DoOnMainThread(phone, "tap SELECT");
             Assert.Contains("loading: Loading Premiere 98i", shown);
             Assert.Contains("== Premiere 98i ==", shown);
             Assert.Equal(new[]
@@ -74,6 +74,12 @@ namespace Songbook.Phone.Tests
             string shown = phone.Do("tap SELECT");
             Assert.DoesNotContain("loading:", shown);
             Assert.Equal(Items(sorted), Items(shown));
+
+            // A search stays in force: the songs it found, in the order sorted by title.
+            phone.Do("type search = qUEEN");
+            phone.Do("tap Change Player");
+            phone.Do("select 2");
+            Assert.Equal(new[] { "Bohemian Rhapsody", "Dancing Queen" }, Items(phone.Do("tap SELECT")).Select(i => i.Split(" | ")[1]));
         }
 
         [Fact]

@@ -35,9 +35,9 @@ namespace Songbook.Phone.Tests
             phone.Do("type playlist = fAVORITES");
             Assert.Contains("{Playlist Name: fAVORITES} ! Playlist already exists", phone.Do("tap SAVE"));
             phone.Do("type playlist = Rock");
-            Assert.Equal(new[] { "1. Favorites | Songs in playlist: 0 | <Star Gold>", "2. Rock | Songs in playlist: 0" }, Items(phone.Do("tap SAVE")));
+            Assert.Equal(new[] { "1. Favorites | Songs in playlist: 0 | <Star Gold>", "2. Rock | Songs in playlist: 0" }, Items(DoOnMainThread(phone, "tap SAVE")));
 
-            shown = phone.Do("select 1");
+            shown = DoOnMainThread(phone, "select 1");
             Assert.DoesNotContain("popup", shown);
             Assert.Equal("2. 1002 | Yesterday | The Beatles | <Star Gold>", Items(shown)[1]);
             phone.Do("swipe 2");
@@ -101,8 +101,9 @@ namespace Songbook.Phone.Tests
             shown = phone.Do("select 3");
             Assert.Contains("== Pop ==", shown);
             Assert.Equal(new[] { "1. 1001 | My Way | Frank Sinatra | <F5C5 #FF8CDFFF> | <Star Gray>" }, Items(shown));
+            phone.Do("type search = DAY");
             phone.Do("tap Change Playlist");
-            phone.Do("select 2");
+            Assert.Equal(new[] { "1. 1002 | Yesterday | The Beatles | <Star Gray>" }, Items(phone.Do("select 2")));
 
             Assert.Contains("{Playlist Name: Rock}", phone.Do("tap Rename Playlist"));
             phone.Do("type playlist = Classics");

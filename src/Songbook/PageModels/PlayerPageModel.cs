@@ -422,12 +422,12 @@ namespace Songbook.PageModels
 					{
 						switch(sortKeyNew)							
 						{
-							// Same mapping as above, but only songs whose title or artist starts
-							// with the search text are kept.
+							// Same mapping as above, but only songs whose title or artist contains
+							// the search text are kept, as Search keeps them.
 							case SortItem.Title:
 							// Retrieve song list, and sort by SongID				
 								loadedSongs = _songbookRepository.LoadPlayerSongs(Player)
-												.Where(x => x.Title.ToLower().StartsWith(SearchString.ToLower()) || x.Artist.ToLower().StartsWith(SearchString.ToLower()))
+												.Where(x => x.Title.ToLower().Contains(SearchString.ToLower()) || x.Artist.ToLower().Contains(SearchString.ToLower()))
 												.OrderBy(x => Convert.ToInt32(x.SongID))
 												.ToList();
 								
@@ -438,7 +438,7 @@ namespace Songbook.PageModels
 							case SortItem.Artist:
 							// Retrieve song list, and first sort by title, then sort by title length				
 								loadedSongs = _songbookRepository.LoadPlayerSongs(Player)
-												.Where(x => x.Title.ToLower().StartsWith(SearchString.ToLower()) || x.Artist.ToLower().StartsWith(SearchString.ToLower()))
+												.Where(x => x.Title.ToLower().Contains(SearchString.ToLower()) || x.Artist.ToLower().Contains(SearchString.ToLower()))
 												.OrderBy(x => x.Title)
 												.ThenBy(x => x.Title.Length)
 												.ToList();
@@ -450,7 +450,7 @@ namespace Songbook.PageModels
 							case SortItem.SongID:
 							// Retrieve song list, and sort by artist
 								loadedSongs = _songbookRepository.LoadPlayerSongs(Player)
-												.Where(x => x.Title.ToLower().StartsWith(SearchString.ToLower()) || x.Artist.ToLower().StartsWith(SearchString.ToLower()))
+												.Where(x => x.Title.ToLower().Contains(SearchString.ToLower()) || x.Artist.ToLower().Contains(SearchString.ToLower()))
 												.OrderBy(x => x.Artist)
 												.ToList();
 

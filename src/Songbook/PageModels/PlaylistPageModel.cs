@@ -474,8 +474,8 @@ namespace Songbook.PageModels
                     Enum.TryParse(sortby, out _sortby);
 
                     // A forced sort (IsSorted) rebuilds the list from the repository. When search
-                    // text is set, only songs whose title or artist starts with that text are
-                    // kept, which is narrower than Search's contains match.
+                    // text is set, only songs whose title or artist contains that text are kept,
+                    // as Search keeps them.
                     if (IsSorted && string.IsNullOrEmpty(SearchString))
                     {
                         switch (_sortby)
@@ -500,18 +500,18 @@ namespace Songbook.PageModels
                         switch (_sortby)
                         {
                             case SortItem.Title:
-                                _songs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).Where(x => x.Title.ToLower().StartsWith(SearchString.ToLower()) ||
-                               x.Artist.ToLower().StartsWith(SearchString.ToLower())).OrderBy(x => Convert.ToInt32(x.SongID)).ToList();
+                                _songs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).Where(x => x.Title.ToLower().Contains(SearchString.ToLower()) ||
+                               x.Artist.ToLower().Contains(SearchString.ToLower())).OrderBy(x => Convert.ToInt32(x.SongID)).ToList();
                                 _sortby = SortItem.Title;
                                 break;
                             case SortItem.Artist:
-                                _songs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).Where(x => x.Title.ToLower().StartsWith(SearchString.ToLower()) ||
-                               x.Artist.ToLower().StartsWith(SearchString.ToLower())).OrderBy(x => x.Title).ThenBy(x => x.Title.Length).ToList();
+                                _songs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).Where(x => x.Title.ToLower().Contains(SearchString.ToLower()) ||
+                               x.Artist.ToLower().Contains(SearchString.ToLower())).OrderBy(x => x.Title).ThenBy(x => x.Title.Length).ToList();
                                 _sortby = SortItem.Artist;
                                 break;
                             case SortItem.SongID:
-                                _songs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).Where(x => x.Title.ToLower().StartsWith(SearchString.ToLower()) ||
-                               x.Artist.ToLower().StartsWith(SearchString.ToLower())).OrderBy(x => x.Artist).ToList();
+                                _songs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).Where(x => x.Title.ToLower().Contains(SearchString.ToLower()) ||
+                               x.Artist.ToLower().Contains(SearchString.ToLower())).OrderBy(x => x.Artist).ToList();
                                 _sortby = SortItem.SongID;
                                 break;
 
