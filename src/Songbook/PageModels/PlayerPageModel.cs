@@ -66,10 +66,11 @@ namespace Songbook.PageModels
 				}
 				else
 				{
-					// IsSorted makes Sort re-apply the current order instead of advancing it, and
-					// Sort sets it back to false.
+					// IsSorted makes Sort re-apply the current order instead of advancing it. Sort
+					// sets it back to false, and so does this when an empty list left it set.
 					IsSorted = true;
 					await Sort(SortBy);
+					IsSorted = false;
 				}
 			});	
 		}

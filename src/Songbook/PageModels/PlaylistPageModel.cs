@@ -599,7 +599,8 @@ namespace Songbook.PageModels
         {
             await _songbookRepository.RemoveFromPlaylistSongs(Playlist, song);
 
-            await LoadPlaylistSongs();
+            // The songs shown stay as searched and sorted, without the removed one.
+            Songs = new ObservableCollection<Song>(Songs.Where(x => x.SongID != song.SongID));
 
             // Sends "PlayerSelected" so that listeners keyed to the player refresh after the song
             // is removed.
