@@ -14,7 +14,7 @@ namespace Songbook.Controls
         /// </summary>
         public static readonly BindableProperty IsBorderErrorVisibleProperty = BindableProperty.Create(nameof(IsBorderErrorVisible),
                                                                                                        typeof(bool),
-                                                                                                       typeof(CustomEntry),
+                                                                                                       typeof(CustomEditor),
                                                                                                        false,
                                                                                                        BindingMode.TwoWay);
 
@@ -23,7 +23,7 @@ namespace Songbook.Controls
         /// </summary>
         public static readonly BindableProperty BorderErrorColorProperty = BindableProperty.Create(nameof(BorderErrorColor),
                                                                                                    typeof(Xamarin.Forms.Color),
-                                                                                                   typeof(CustomEntry),
+                                                                                                   typeof(CustomEditor),
                                                                                                    Color.Transparent,
                                                                                                    BindingMode.TwoWay);
 
@@ -32,7 +32,7 @@ namespace Songbook.Controls
         /// </summary>
         public static readonly BindableProperty ErrorTextProperty = BindableProperty.Create(nameof(ErrorText),
                                                                                                    typeof(string),
-                                                                                                   typeof(CustomEntry),
+                                                                                                   typeof(CustomEditor),
                                                                                                    string.Empty,
                                                                                                    BindingMode.OneWay);
 
