@@ -1,7 +1,7 @@
-#pragma warning disable
+using Xamarin.Forms.Xaml;
 
 namespace Songbook.Pages {
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PromptPopupPage : global::Rg.Plugins.Popup.Pages.PopupPage {
         /// <summary>
         /// Bindings expect Title, Message, OkText, OkCommand and CancelCommand on BindingContext.
