@@ -226,9 +226,9 @@ namespace Songbook.Data
             var songId = Convert.ToInt32(song.SongID);
 
             // Removes every row for this song in the playlist, including duplicates.
-            foreach (var playlistSongs in PlaylistSongs.Where(x => x.Playlist == playlist.Name && x.SongId == songId))
+            foreach (var playlistSong in PlaylistSongs.Where(x => x.Playlist == playlist.Name && x.SongId == songId))
             {
-                await _playlistDatabase.RemovePlaylistSong(playlistSongs);
+                await _playlistDatabase.RemovePlaylistSong(playlistSong);
             }
 
             await LoadPlaylists();
@@ -239,11 +239,9 @@ namespace Songbook.Data
         /// </summary>
         public bool CheckIfFavorite(Player player, int songId)
         {
-            var favoriteSongIds = PlaylistSongs
+            return PlaylistSongs
                 .Where(x => x.Playlist == "Favorites")
                 .Any(x => x.SongId == songId);
-
-            return favoriteSongIds;
         }
 
         public bool CheckIfExisting(string playlistName)

@@ -21,7 +21,7 @@ namespace Songbook.PageModels
 
         private readonly ISongbookRepository _songbookRepository;
         private readonly IUserDialogs _userDialogs;
-        private ObservableCollection<Playlist> _playlist;
+        private ObservableCollection<Playlist> _playlists;
         private Song _song;
         private Player _player;
         private string _title;
@@ -102,7 +102,7 @@ namespace Songbook.PageModels
 
         public ObservableCollection<Playlist> Playlists
         {
-            get { return _playlist ?? (_playlist = new ObservableCollection<Playlist>()); }
+            get { return _playlists ?? (_playlists = new ObservableCollection<Playlist>()); }
             set
             {
                 if (Equals(Playlists, value))
@@ -110,7 +110,7 @@ namespace Songbook.PageModels
                     return;
                 }
 
-                _playlist = value;
+                _playlists = value;
                 RaisePropertyChanged(nameof(Playlists));
             }
         }
@@ -139,10 +139,10 @@ namespace Songbook.PageModels
                     }
                     else if (Title == "Select Playlist")
                     {
-                        object[] viewParamters = { Player, value };
+                        object[] viewParameters = { Player, value };
                         // The playlist page is pushed before the popup is closed so it opens from
                         // the page under the popup.
-                        await CoreMethods.PushPageModel<PlaylistPageModel>(viewParamters);
+                        await CoreMethods.PushPageModel<PlaylistPageModel>(viewParameters);
                         await CoreMethods.PopPopupPageModel(true);
                     }
                     else

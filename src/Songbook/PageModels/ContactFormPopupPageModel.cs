@@ -160,13 +160,13 @@ namespace Songbook.PageModels
 
             Message = $"User: {Form.Name.Text}\n{Form.Email.Text}\n{Categories[index]}: {Form.Message.Text}";
 
-            object[] viewParamters = {
+            object[] viewParameters = {
                 "Send Message",
                 "This app will send an SMS message.\n\nSMS charges may apply.",
                 "Send"
             };
 
-            await CoreMethods.PushPopupPageModel<PromptPopupPageModel>(viewParamters, true);
+            await CoreMethods.PushPopupPageModel<PromptPopupPageModel>(viewParameters, true);
         }
 
         /// <summary>

@@ -54,10 +54,10 @@ namespace Songbook.PageModels
                 Playlist.Name.Text = ExistingPlaylist.Name;
             }
 
-            SavePlaylistCommand = new Command(async () => await SavePlayist());
+            SavePlaylistCommand = new Command(async () => await SavePlaylist());
         }
 
-        private async Task SavePlayist()
+        private async Task SavePlaylist()
         {
             await Device.InvokeOnMainThreadAsync(async () =>
             {

@@ -447,10 +447,10 @@ namespace Songbook.PageModels
             {
                 await Task.Run(() =>
                 {
-                    List<Song> _songs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist)
+                    List<Song> loadedSongs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist)
                       .Where(x => x.Title.ToLower().Contains(SearchString.ToLower()) ||
                       x.Artist.ToLower().Contains(SearchString.ToLower())).ToList();
-                    Songs = new ObservableCollection<Song>(_songs);
+                    Songs = new ObservableCollection<Song>(loadedSongs);
                 });
             }
 
@@ -468,51 +468,50 @@ namespace Songbook.PageModels
             {
                 if (Songs.Count > 0)
                 {
-                    List<Song> _songs = new List<Song>();
+                    List<Song> loadedSongs = new List<Song>();
 
-                    SortItem _sortby = new SortItem();
-                    Enum.TryParse(sortby, out _sortby);
+                    Enum.TryParse(sortby, out SortItem sortKeyNew);
 
                     // A forced sort (IsSorted) rebuilds the list from the repository. When search
                     // text is set, only songs whose title or artist contains that text are kept,
                     // as Search keeps them.
                     if (IsSorted && string.IsNullOrEmpty(SearchString))
                     {
-                        switch (_sortby)
+                        switch (sortKeyNew)
                         {
                             case SortItem.Title:
-                                _songs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).OrderBy(x => Convert.ToInt32(x.SongID)).ToList();
-                                _sortby = SortItem.Title;
+                                loadedSongs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).OrderBy(x => Convert.ToInt32(x.SongID)).ToList();
+                                sortKeyNew = SortItem.Title;
                                 break;
                             case SortItem.Artist:
-                                _songs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).OrderBy(x => x.Title).ThenBy(x => x.Title.Length).ToList();
-                                _sortby = SortItem.Artist;
+                                loadedSongs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).OrderBy(x => x.Title).ThenBy(x => x.Title.Length).ToList();
+                                sortKeyNew = SortItem.Artist;
                                 break;
                             case SortItem.SongID:
-                                _songs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).OrderBy(x => x.Artist).ToList();
-                                _sortby = SortItem.SongID;
+                                loadedSongs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).OrderBy(x => x.Artist).ToList();
+                                sortKeyNew = SortItem.SongID;
                                 break;
                         }
                     }
                     else if (IsSorted && !string.IsNullOrEmpty(SearchString))
                     {
 
-                        switch (_sortby)
+                        switch (sortKeyNew)
                         {
                             case SortItem.Title:
-                                _songs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).Where(x => x.Title.ToLower().Contains(SearchString.ToLower()) ||
+                                loadedSongs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).Where(x => x.Title.ToLower().Contains(SearchString.ToLower()) ||
                                x.Artist.ToLower().Contains(SearchString.ToLower())).OrderBy(x => Convert.ToInt32(x.SongID)).ToList();
-                                _sortby = SortItem.Title;
+                                sortKeyNew = SortItem.Title;
                                 break;
                             case SortItem.Artist:
-                                _songs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).Where(x => x.Title.ToLower().Contains(SearchString.ToLower()) ||
+                                loadedSongs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).Where(x => x.Title.ToLower().Contains(SearchString.ToLower()) ||
                                x.Artist.ToLower().Contains(SearchString.ToLower())).OrderBy(x => x.Title).ThenBy(x => x.Title.Length).ToList();
-                                _sortby = SortItem.Artist;
+                                sortKeyNew = SortItem.Artist;
                                 break;
                             case SortItem.SongID:
-                                _songs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).Where(x => x.Title.ToLower().Contains(SearchString.ToLower()) ||
+                                loadedSongs = _songbookRepository.LoadSongsFromPlaylist(Player, Playlist).Where(x => x.Title.ToLower().Contains(SearchString.ToLower()) ||
                                x.Artist.ToLower().Contains(SearchString.ToLower())).OrderBy(x => x.Artist).ToList();
-                                _sortby = SortItem.SongID;
+                                sortKeyNew = SortItem.SongID;
                                 break;
 
                         }
@@ -523,25 +522,25 @@ namespace Songbook.PageModels
                         // Manual sort reorders the songs currently shown and then moves SortBy to
                         // the next key. SongID sorts numerically and sets the next key to Title.
                         // Title sorts and sets it to Artist. Artist sorts and sets it to SongID.
-                        _userDialogs.Toast($"Songs sorted by {_sortby}");
+                        _userDialogs.Toast($"Songs sorted by {sortKeyNew}");
 
 
-                        switch (_sortby)
+                        switch (sortKeyNew)
                         {
                             case SortItem.SongID:
                                 // Convert.ToInt32 requires every SongID to parse as an integer.
                                 // Otherwise this throws, and the exception is lost inside the
                                 // command's async lambda.
-                                _songs = Songs.OrderBy(x => Convert.ToInt32(x.SongID)).ToList();
-                                _sortby = SortItem.Title;
+                                loadedSongs = Songs.OrderBy(x => Convert.ToInt32(x.SongID)).ToList();
+                                sortKeyNew = SortItem.Title;
                                 break;
                             case SortItem.Title:
-                                _songs = Songs.OrderBy(x => x.Title).ThenBy(x => x.Title.Length).ToList();
-                                _sortby = SortItem.Artist;
+                                loadedSongs = Songs.OrderBy(x => x.Title).ThenBy(x => x.Title.Length).ToList();
+                                sortKeyNew = SortItem.Artist;
                                 break;
                             case SortItem.Artist:
-                                _songs = Songs.OrderBy(x => x.Artist).ToList();
-                                _sortby = SortItem.SongID;
+                                loadedSongs = Songs.OrderBy(x => x.Artist).ToList();
+                                sortKeyNew = SortItem.SongID;
                                 break;
                         }
 
@@ -551,10 +550,10 @@ namespace Songbook.PageModels
                     // Resetting IsSorted means only the next explicit forced sort reloads from the
                     // repository.
                     IsSorted = false;
-                    SortBy = _sortby.ToString();
+                    SortBy = sortKeyNew.ToString();
                     // Songs is replaced rather than cleared and refilled, so the UI receives a
                     // single property change.
-                    Songs = new ObservableCollection<Song>(_songs);
+                    Songs = new ObservableCollection<Song>(loadedSongs);
 
 
 
@@ -572,8 +571,7 @@ namespace Songbook.PageModels
 
             // An empty Song stands in here because "Change Playlist" mode picks a playlist rather
             // than adding a song.
-            Song _song = new Song();
-            var pars = new object[] { _song, Player, "Change Playlist" };
+            var pars = new object[] { new Song(), Player, "Change Playlist" };
             await CoreMethods.PushPopupPageModel<AddToPlaylistPopupPageModel>(pars, true);
 
         }

@@ -120,8 +120,7 @@ namespace Songbook.PageModels
         {
             await Task.Run(() =>
             {
-                List<Player> _players = _songbookRepository.LoadPlayers();
-                Players = new ObservableCollection<Player>(_players);
+                Players = new ObservableCollection<Player>(_songbookRepository.LoadPlayers());
 
             });
 
