@@ -35,15 +35,14 @@ namespace FileTypes
 		public override double AnalyzeSimilarity(string Text)
 		{
 			Regex regex = new Regex("^(.*)$", RegexOptions.Multiline);
-			int num = 0;
-			int num2 = 0;
-			MatchCollection matchCollection = regex.Matches(Text);
-			foreach (Match match in matchCollection)
+			int lineCount = 0;
+			int tabbedLineCount = 0;
+			foreach (Match match in regex.Matches(Text))
 			{
-				num++;
+				lineCount++;
 				if (match.Value.IndexOf("\t") >= 0)
 				{
-					num2++;
+					tabbedLineCount++;
 				}
 			}
 			this.m_text = Text;
@@ -51,11 +50,11 @@ namespace FileTypes
 			GC.WaitForPendingFinalizers();
 			// Guards the division; an empty string still yields one matched line, so this only
 			// covers zero matches.
-			if (num == 0)
+			if (lineCount == 0)
 			{
 				return 0.0;
 			}
-			return (double)num2 / (double)num;
+			return (double)tabbedLineCount / lineCount;
 		}
 
 		protected override string GetModifiedText()
@@ -75,112 +74,34 @@ namespace FileTypes
 			// Puts each label on its own line, followed by a tab. A label ends within its own line.
 			this.m_modifiedText = regex.Replace(this.m_modifiedText, "$1\t\n");
 			regex = new Regex(this.rxCHOORD1, RegexOptions.Multiline);
-			this.m_modifiedText = regex.Replace(this.m_modifiedText, string.Concat(new string[]
-			{
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_CHORD,
-				"$1",
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_END
-			}));
+			this.m_modifiedText = regex.Replace(this.m_modifiedText, SeparatingChar.chSIGN + SeparatingChar.chSPAN_CHORD + "$1" + SeparatingChar.chSIGN + SeparatingChar.chSPAN_END);
 			regex = new Regex(this.rxCHOORD2, RegexOptions.Multiline);
-			this.m_modifiedText = regex.Replace(this.m_modifiedText, string.Concat(new string[]
-			{
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_CHORD,
-				"$1",
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_END
-			}));
-			Match match = new Regex(string.Concat(new string[]
-			{
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_CHORD,
-				"(.*?)",
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_END
-			})).Match(this.m_modifiedText);
+			this.m_modifiedText = regex.Replace(this.m_modifiedText, SeparatingChar.chSIGN + SeparatingChar.chSPAN_CHORD + "$1" + SeparatingChar.chSIGN + SeparatingChar.chSPAN_END);
+			Match match = new Regex(SeparatingChar.chSIGN + SeparatingChar.chSPAN_CHORD + "(.*?)" + SeparatingChar.chSIGN + SeparatingChar.chSPAN_END).Match(this.m_modifiedText);
 			// Each chord span's content is re-marked chord by chord. Searching resumes after the
 			// inserted text, since it contains the same span markers and would match again.
 			while (match.Success)
 			{
-				string value = new Regex(SeparatingChar.rxCHORD).Replace(match.Groups[1].Value, string.Concat(new string[]
-				{
-					SeparatingChar.chSIGN,
-					SeparatingChar.chSPAN_CHORD,
-					"$1",
-					SeparatingChar.chSIGN,
-					SeparatingChar.chSPAN_END
-				}));
+				string value = new Regex(SeparatingChar.rxCHORD).Replace(match.Groups[1].Value, SeparatingChar.chSIGN + SeparatingChar.chSPAN_CHORD + "$1" + SeparatingChar.chSIGN + SeparatingChar.chSPAN_END);
 				this.m_modifiedText = this.m_modifiedText.Remove(match.Index, match.Length);
 				this.m_modifiedText = this.m_modifiedText.Insert(match.Index, value);
-				match = new Regex(string.Concat(new string[]
-				{
-					SeparatingChar.chSIGN,
-					SeparatingChar.chSPAN_CHORD,
-					"(.*?)",
-					SeparatingChar.chSIGN,
-					SeparatingChar.chSPAN_END
-				})).Match(this.m_modifiedText, match.Index + value.Length);
+				match = new Regex(SeparatingChar.chSIGN + SeparatingChar.chSPAN_CHORD + "(.*?)" + SeparatingChar.chSIGN + SeparatingChar.chSPAN_END).Match(this.m_modifiedText, match.Index + value.Length);
 			}
 			// Tab and comment markup runs after chord markup, so the bracket and line patterns
 			// here never see raw '>' or '<...>' chord syntax.
 			regex = new Regex(this.rxTAB1, RegexOptions.Multiline);
-			this.m_modifiedText = regex.Replace(this.m_modifiedText, string.Concat(new string[]
-			{
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_TAB,
-				"$1",
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_END
-			}));
+			this.m_modifiedText = regex.Replace(this.m_modifiedText, SeparatingChar.chSIGN + SeparatingChar.chSPAN_TAB + "$1" + SeparatingChar.chSIGN + SeparatingChar.chSPAN_END);
 			regex = new Regex(this.rxTAB2, RegexOptions.Multiline);
-			this.m_modifiedText = regex.Replace(this.m_modifiedText, string.Concat(new string[]
-			{
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_TAB,
-				"$1",
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_END
-			}));
+			this.m_modifiedText = regex.Replace(this.m_modifiedText, SeparatingChar.chSIGN + SeparatingChar.chSPAN_TAB + "$1" + SeparatingChar.chSIGN + SeparatingChar.chSPAN_END);
 			regex = new Regex(this.rxTAB3, RegexOptions.Multiline);
-			this.m_modifiedText = regex.Replace(this.m_modifiedText, string.Concat(new string[]
-			{
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_TAB,
-				"$1",
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_END
-			}));
+			this.m_modifiedText = regex.Replace(this.m_modifiedText, SeparatingChar.chSIGN + SeparatingChar.chSPAN_TAB + "$1" + SeparatingChar.chSIGN + SeparatingChar.chSPAN_END);
 			// The tab removed by the match is put back so the tabulation step can still strip it.
 			regex = new Regex(this.rxCOMMENT1, RegexOptions.Multiline);
-			this.m_modifiedText = regex.Replace(this.m_modifiedText, string.Concat(new string[]
-			{
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_COMMENT,
-				"$1",
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_END,
-				"\t"
-			}));
+			this.m_modifiedText = regex.Replace(this.m_modifiedText, SeparatingChar.chSIGN + SeparatingChar.chSPAN_COMMENT + "$1" + SeparatingChar.chSIGN + SeparatingChar.chSPAN_END + "\t");
 			regex = new Regex(this.rxCOMMENT2, RegexOptions.Multiline);
-			this.m_modifiedText = regex.Replace(this.m_modifiedText, string.Concat(new string[]
-			{
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_COMMENT,
-				"$1",
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_END
-			}));
+			this.m_modifiedText = regex.Replace(this.m_modifiedText, SeparatingChar.chSIGN + SeparatingChar.chSPAN_COMMENT + "$1" + SeparatingChar.chSIGN + SeparatingChar.chSPAN_END);
 			regex = new Regex(this.rxCOMMENT3, RegexOptions.Multiline);
-			this.m_modifiedText = regex.Replace(this.m_modifiedText, string.Concat(new string[]
-			{
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_COMMENT,
-				"$1",
-				SeparatingChar.chSIGN,
-				SeparatingChar.chSPAN_END
-			}));
+			this.m_modifiedText = regex.Replace(this.m_modifiedText, SeparatingChar.chSIGN + SeparatingChar.chSPAN_COMMENT + "$1" + SeparatingChar.chSIGN + SeparatingChar.chSPAN_END);
 			// A line holding only '-' separates verse variants.
 			this.m_modifiedText = this.m_modifiedText.Replace(this.rxVARIANT, "\n" + SeparatingChar.chSIGN + SeparatingChar.chVARIANT + "\n");
 			regex = new Regex(this.rxTABULATION, RegexOptions.Multiline);
