@@ -19,7 +19,6 @@ namespace Chords
 			if (StringNoteShift.Length > 0)
 			{
 				this.StringNoteShift = StringNoteShift;
-				return;
 			}
 		}
 

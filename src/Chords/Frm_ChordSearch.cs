@@ -97,13 +97,13 @@ namespace Chords
 
                 // A row made only of blanks would become an empty list, and the int indexer reads
                 // item [0]. So such a row is rejected here.
-                bool flag = false;
+                bool hasName = false;
                 for (int j = 0; j < KeynoteArray.GetLength(1); j++)
                 {
                     if (KeynoteArray[i, j].Trim() != "")
-                        flag = true;
+                        hasName = true;
                 }
-                if (flag == false)
+                if (hasName == false)
                     throw new ArgumentException("Неверно задан параметр.");
             }
 
@@ -272,23 +272,23 @@ namespace Chords
         /// </summary>
         private void AddLayout(List<int> LV)
         {
-            bool flag = true;
-            foreach (List<int> Lv in Layout)
+            bool isNew = true;
+            foreach (List<int> stored in Layout)
             {
-                bool flag1 = true;
-                for (int i = 0; i < Lv.Count; i++)
-                    if (Lv[i] != LV[i])
+                bool isSame = true;
+                for (int i = 0; i < stored.Count; i++)
+                    if (stored[i] != LV[i])
                     {
-                        flag1 = false;
+                        isSame = false;
                         break;
                     }
-                if (flag1)
+                if (isSame)
                 {
-                    flag = false;
+                    isNew = false;
                     break;
                 }
             }
-            if (flag) Layout.Add(LV);
+            if (isNew) Layout.Add(LV);
         }
         #endregion
         #region Public methods
@@ -309,18 +309,18 @@ namespace Chords
                 while (true)
                 {
                     #region Поиск позиции для баса
-                    bool flag = false;
+                    bool bassFound = false;
                     while (true)
                     {
                         if (!BassPos.Correct)
                             break;
 
-                        int basSemiton = Fingerboard.GetNote(BassPos).Semiton;
+                        int positionSemiton = Fingerboard.GetNote(BassPos).Semiton;
                         int bassSemiton = Chord.NoteBass.Semiton;
 
-                        if (basSemiton == bassSemiton)
+                        if (positionSemiton == bassSemiton)
                         {
-                            flag = true;
+                            bassFound = true;
                             break;
                         }
 
@@ -330,17 +330,17 @@ namespace Chords
 
                     // The bass may not sit on the last string, because at least one higher string
                     // must carry chord notes.
-                    if (flag == false || BassPos.Correct == false
+                    if (bassFound == false || BassPos.Correct == false
                         || BassPos.String >= Fingerboard.StringCount - 1)
                         break;
 
-                    // Layout[i] lists the candidate positions on string i. Only strings above the
-                    // bass are filled.
-                    List<FingerboardPosition>[] Layout = new List<FingerboardPosition>[Fingerboard.StringCount];
+                    // Candidates[i] lists the candidate positions on string i. Only strings above
+                    // the bass are filled.
+                    List<FingerboardPosition>[] Candidates = new List<FingerboardPosition>[Fingerboard.StringCount];
                     int UnCount = BassPos.String + 1;
                     int k = 0;
-                    for (int i = 0; i < Layout.Length; i++)
-                        Layout[i] = new List<FingerboardPosition>();
+                    for (int i = 0; i < Candidates.Length; i++)
+                        Candidates[i] = new List<FingerboardPosition>();
 
                     //Выбираем нитки
                     for (int i = BassPos.String + 1; i < Fingerboard.StringCount; i++)
@@ -351,7 +351,7 @@ namespace Chords
                         if (GlobalShift > 0
                             && Chord.Steps.Count > 2
                             && NoteExistsInSteps(Chord.Steps, Fingerboard[i, 0]))
-                            Layout[i].Add(Fingerboard.GetPosition(i, 0, 0, MaxFretShift));
+                            Candidates[i].Add(Fingerboard.GetPosition(i, 0, 0, MaxFretShift));
                         #endregion
 
                         #region Находим на нитке, которую выбрали позиции
@@ -359,7 +359,7 @@ namespace Chords
                         // spans more than MaxFretShift frets.
                         for (int j = GlobalShift; j < GlobalShift + MaxFretShift; j++)
                             if (NoteExistsInSteps(Chord.Steps, Fingerboard[i, j]))
-                                Layout[i].Add(Fingerboard.GetPosition(i, j, 0, MaxFretShift));
+                                Candidates[i].Add(Fingerboard.GetPosition(i, j, 0, MaxFretShift));
                         #endregion
 
                         #region Дополнительные перестановки для маленькой цепочки
@@ -369,7 +369,7 @@ namespace Chords
                         k++;
                         if (Chord.Steps.Count == 2)
                         {
-                            if (Layout[i].Count == 0)
+                            if (Candidates[i].Count == 0)
                             {
                                 UnCount = -1;
                                 break;
@@ -382,7 +382,7 @@ namespace Chords
                         // UnCount moves off BassPos.String + 1 as soon as a string has no
                         // candidate. The check after the loop then ends the search for this
                         // window.
-                        if (Layout[i].Count == 0)
+                        if (Candidates[i].Count == 0)
                             UnCount = i;
                         #endregion
                     }
@@ -445,12 +445,12 @@ namespace Chords
                         if (CurInd == Fingerboard.StringCount)
                         {
                             //Обрабатываем обязательные ноты.
-                            bool flag1 = false;
+                            bool ruleBroken = false;
                             for (int i = BassPos.String + 1; i < Fingerboard.StringCount; i++)
                             {
-                                if (Layout[i].Count > 0 
-                                    && CurNumbs[i] < Layout[i].Count)
-                                    MoveVal[i] = Layout[i][CurNumbs[i]].Fret;
+                                if (Candidates[i].Count > 0 
+                                    && CurNumbs[i] < Candidates[i].Count)
+                                    MoveVal[i] = Candidates[i][CurNumbs[i]].Fret;
                                 else
                                     MoveVal[i] = -1;
                             }
@@ -462,26 +462,26 @@ namespace Chords
                                 {
                                     case StepStatus.InfinitlyPlay:
                                         if (CountNotes[Step.Value] == 0)
-                                            flag1 = true;
+                                            ruleBroken = true;
                                         break;
                                     case StepStatus.OnlyOneTimePlay:
                                         if (CountNotes[Step.Value] != 1)
-                                            flag1 = true;
+                                            ruleBroken = true;
                                         break;
                                     case StepStatus.UnnecessaryPlay: //не имеет значения
                                         break;
                                 }
-                                if (flag1)
+                                if (ruleBroken)
                                     break;
                             }
-                            if (flag1 == false)
+                            if (ruleBroken == false)
                             {
                                 //Записываем новую комбинацию
                                 for (int j = BassPos.String + 1; j < Fingerboard.StringCount; j++)
                                 {
-                                    if (Layout[j].Count > 0 
-                                        && CurNumbs[j] < Layout[j].Count)
-                                        MoveVal[j] = Layout[j][CurNumbs[j]].Fret;
+                                    if (Candidates[j].Count > 0 
+                                        && CurNumbs[j] < Candidates[j].Count)
+                                        MoveVal[j] = Candidates[j][CurNumbs[j]].Fret;
                                     else
                                         MoveVal[j] = -1;
                                 }
@@ -515,7 +515,7 @@ namespace Chords
                                     break;
                                 }
                                 CurNumbs[CurInd]++;
-                                if (CurNumbs[CurInd] >= Layout[CurInd].Count)
+                                if (CurNumbs[CurInd] >= Candidates[CurInd].Count)
                                 {
                                     // When the first string above the bass runs out, a chord with
                                     // more than two steps gets one more pass with that string left
@@ -523,7 +523,7 @@ namespace Chords
                                     if (CurInd == BassPos.String + 1)
                                     {
                                         //условие выполнения замены в предпоследней нитке
-                                        if (CurNumbs[CurInd] == Layout[CurInd].Count
+                                        if (CurNumbs[CurInd] == Candidates[CurInd].Count
                                             && Chord.Steps.Count > 2)
                                         {
                                             CountNotes[CurNotes[CurInd].Value]--;
@@ -554,13 +554,13 @@ namespace Chords
                         int CurNumb = CurNumbs[CurInd];
                         // Records which step the chosen position plays and counts it, then moves
                         // up to the next string.
-                        if (Layout[CurInd].Count > 0 && CurNumb < Layout[CurInd].Count)
+                        if (Candidates[CurInd].Count > 0 && CurNumb < Candidates[CurInd].Count)
                         {
-                            CurNotes[CurInd] = GetStep(Fingerboard.GetNote(Layout[CurInd][CurNumb]));
+                            CurNotes[CurInd] = GetStep(Fingerboard.GetNote(Candidates[CurInd][CurNumb]));
                             if (CurNotes[CurInd] != null)
                                 CountNotes[CurNotes[CurInd].Value]++;
                             else
-                                CurNotes[CurInd] = GetStep(Fingerboard.GetNote(Layout[CurInd][CurNumb]));
+                                CurNotes[CurInd] = GetStep(Fingerboard.GetNote(Candidates[CurInd][CurNumb]));
                         }
                         CurInd++; //переход на следующую струну
                     }
@@ -590,7 +590,7 @@ namespace Chords
 				while (true)
 				{
 					//Find bass note
-					bool flag = false;
+					bool bassFound = false;
 					int[] Numbs = new int[GT.Notes.Count];
 					for (int j = 0; j < GT.Notes.Count; j++)
 						Numbs[j] = -1;
@@ -600,7 +600,7 @@ namespace Chords
 					{
 						if (ChE.NoteBass.EqualsNote(GT.Notes[i]))
 						{
-							flag = true;
+							bassFound = true;
 							isBass = true;
 							break;
 						}
@@ -616,7 +616,7 @@ namespace Chords
 							
 							if (ChE.NoteBass.EqualsNote(GT.Notes[i]))
 							{
-								flag = true;
+								bassFound = true;
 								isBass = true;
 								break;
 							}
@@ -625,13 +625,13 @@ namespace Chords
 						//Бьём в точку
 						if (ChE.NoteBass.EqualsNote(GT.Notes[i] + n + Shift))
 						{
-							flag = true;
+							bassFound = true;
 							isBass = false;
 							break;
 						}
 					}
 					
-					if (!flag)
+					if (!bassFound)
 						break;
 					if (i >= GT.Notes.Count - 1)
 						break;
@@ -674,9 +674,9 @@ namespace Chords
 					i++;
 					
 					//Собираем все возможные позиции на каждой следующей струне
-					List<NotePosition>[] Layout = new List<NotePosition>[GT.Notes.Count];
-					for (int j = 0; j < Layout.Length; j++)
-						Layout[j] = new List<NotePosition>();
+					List<NotePosition>[] Candidates = new List<NotePosition>[GT.Notes.Count];
+					for (int j = 0; j < Candidates.Length; j++)
+						Candidates[j] = new List<NotePosition>();
 						
 					//Заполняем открытыми нотами
 					bool Fail = false;
@@ -688,7 +688,7 @@ namespace Chords
 							{
 								// An open string is stored with -Shift, so adding Shift later
 								// gives fret 0.
-								Layout[j].Add(new NotePosition( j, -Shift, Nt ));
+								Candidates[j].Add(new NotePosition( j, -Shift, Nt ));
 								break;
 							}
 						}
@@ -700,7 +700,7 @@ namespace Chords
 							{
 								if (Nt.EqualsNote(GT.Notes[j] + k + Shift))
 								{
-									Layout[j].Add(new NotePosition( j, k, Nt));
+									Candidates[j].Add(new NotePosition( j, k, Nt));
 									break;
 								}
 							}
@@ -708,7 +708,7 @@ namespace Chords
 						
 						// If any string above the bass has no usable note, this bass is skipped
 						// and the next one is tried.
-						if (Layout[j].Count == 0)
+						if (Candidates[j].Count == 0)
 						{
 							Fail = true;
 							break;
@@ -722,11 +722,11 @@ namespace Chords
 					//Создаём цикл по аккордам
 					n = GT.Notes.Count;
 					int[] NecessaryNotes_Counter = new int[GT.Notes.Count];
-					bool flag2 = false;
+					bool carry = false;
 	
 					// Every candidate combination on strings i and above is enumerated.
 					// NecessaryNotes_Counter is the odometer and n is the digit currently moving.
-					while (NecessaryNotes_Counter[i] < Layout[i].Count)
+					while (NecessaryNotes_Counter[i] < Candidates[i].Count)
 					{
 						if (n >= GT.Notes.Count)
 						{
@@ -738,13 +738,13 @@ namespace Chords
 							//Собираем комбинацию
 							for (int k = i; k < GT.Notes.Count; k++)
 							{
-								Numbs[k] = Layout[k][NecessaryNotes_Counter[k]].stringNumb + Shift;
+								Numbs[k] = Candidates[k][NecessaryNotes_Counter[k]].stringNumb + Shift;
 								
 								//Проверка на наличие обязательных нот
 								bool Exists = false;
 								foreach (NoteHandler Nt in CurrentNecessaryNotes)
 								{
-									if (Nt.EqualsNote(Layout[k][NecessaryNotes_Counter[k]].Note))
+									if (Nt.EqualsNote(Candidates[k][NecessaryNotes_Counter[k]].Note))
 									{
 										Exists = true;
 										break;
@@ -753,7 +753,7 @@ namespace Chords
 								
 								if (!Exists)
 								{
-									CurrentNecessaryNotes.Add(Layout[k][NecessaryNotes_Counter[k]].Note);
+									CurrentNecessaryNotes.Add(Candidates[k][NecessaryNotes_Counter[k]].Note);
 								}
 							}
 
@@ -801,17 +801,17 @@ namespace Chords
 									}
 									
 									//Проверка, существует ли данная комбинация
-									bool Exists = true;
+									bool IsNew = true;
 									foreach (String ft in fullText)
 									{
 										if (ft == FullText)
 										{
-											Exists = false;
+											IsNew = false;
 											break;
 										}
 									}
 									// Identical lines are stored only once.
-									if (Exists)
+									if (IsNew)
 										fullText.Add(FullText);
 								}
 							}
@@ -819,20 +819,20 @@ namespace Chords
 						}
 						else
 						{
-							flag2 = true;
+							carry = true;
 							do
 							{
 								// Moves the odometer on. A digit that overflows resets and carries
 								// to the string below it. A carry below i ends the loop for this
 								// bass.
 								NecessaryNotes_Counter[n]++;
-								if (NecessaryNotes_Counter[n] >= Layout[n].Count)
+								if (NecessaryNotes_Counter[n] >= Candidates[n].Count)
 								{
 									NecessaryNotes_Counter[n] = 0;
 									n--;
 									if (n < i)
 									{
-										flag2 = true;
+										carry = true;
 										break;
 									}
 									else
@@ -846,12 +846,12 @@ namespace Chords
 											NecessaryNotes_Counter[j] = 0;
 									
 									n = GT.Notes.Count;
-									flag2 = false;
+									carry = false;
 									break;
 								}
-							} while (flag2);
+							} while (carry);
 						}
-						if (flag2)
+						if (carry)
 							break;
 					}
 				}
