@@ -118,7 +118,7 @@ namespace SongBook
 
             // Set after InitializeComponent so the chord input takes half of the panel's actual
             // width, leaving the rest to the docked output box.
-            tbChordIn.Width = (int)(panel1.Width / 2);
+            tbChordIn.Width = panel1.Width / 2;
 
             // Paired with ScreenOrientationStopCurrentState in ChordForm_Closed.
             GlobalVariable.ScreenOrientationNewState(true);

@@ -30,12 +30,7 @@ namespace SongBook
         // This method is called by the timer delegate.
         public void CheckStatus(Object stateInfo)
         {
-            AutoResetEvent autoEvent = (AutoResetEvent)stateInfo;
-
             GVector vector = m_HTCGSensor.GetGVector();
-            double x = vector.X;
-            double y = vector.Y;
-            double z = vector.Z;
 
             HTCGSensorData sensorData = m_HTCGSensor.GetRawSensorData();
 
@@ -75,7 +70,7 @@ namespace SongBook
                     return;
                 }
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
             }
         }
@@ -88,7 +83,7 @@ namespace SongBook
             {
                 m_HTCGSensor = new HTCGSensor();
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
                 // Without the sensor, the setting is switched off and GSensorExist stays false, so
                 // Enable does nothing.

@@ -120,11 +120,11 @@ namespace SongBook
 		}
 
 		/// <summary>
-		/// Обработчик события - PropertyForm_Closed
+		/// Обработчик события - OptionForm_Closed
 		/// 
 		/// Выход
 		/// </summary>
-		private void PropertyForm_Closed(object sender, EventArgs e)
+		private void OptionForm_Closed(object sender, EventArgs e)
 		{
 			// Cancel skips only the save. The backlight and orientation steps below still run,
 			// using the last saved config.
@@ -468,7 +468,7 @@ namespace SongBook
 			this.MinimizeBox = false;
 			this.Name = "OptionForm";
 			this.Text = "Настройки";
-			this.Closed += new System.EventHandler(this.PropertyForm_Closed);
+			this.Closed += new System.EventHandler(this.OptionForm_Closed);
 			this.tabControl.ResumeLayout(false);
 			this.tabPageDevice.ResumeLayout(false);
 			this.panelOrientation.ResumeLayout(false);

@@ -27,12 +27,12 @@ namespace SongBook
 
                 Application.Run(new MainForm());
             }
-            catch (Exception e2)
+            catch (Exception exc)
             {
                 // On an unhandled error the backlight is released before the message is shown.
                 NativeMethods.setBackLightUnspecified();
 
-                MessageBox.Show(e2.Message);
+                MessageBox.Show(exc.Message);
             }
 
             // Outside the try, so settings are saved after a normal close and after an error.

@@ -1,4 +1,3 @@
-using SongBook;
 using SongBook.OwnerDrawnControls;
 namespace SongBook.Explorers
 {

@@ -90,7 +90,7 @@ namespace SongBook.Explorers
                     // Entries come back as full paths under the search path, so cutting that
                     // prefix leaves the bare name.
                     EntryName = File.Substring(SearchPathEntryPath.Length, File.Length - SearchPathEntryPath.Length);
-                    UpEntryName = EntryName.ToUpper(); ;
+                    UpEntryName = EntryName.ToUpper();
                     newEntry = new EntryDescription();
 
                     // The match is case-insensitive and cuts at the first occurrence, so

@@ -283,10 +283,9 @@ namespace SongBook.OwnerDrawnControls
             // The bitmap being replaced is disposed once the new one is in place.
             Bitmap oldOffScreen = offScreen;
             // number of items to fit onto the screen
-            Size cSize = ClientSize;
-                // Counts whole rows only, so a partial row at the bottom is not counted, e.g. 248
-                // / 26 = 9.
-                fitCount = cSize.Height / ItemHeight;
+            // Counts whole rows only, so a partial row at the bottom is not counted, e.g. 248
+            // / 26 = 9.
+            fitCount = ClientSize.Height / ItemHeight;
             // set up the scroll bar
             if (items.Count > fitCount)
             {
@@ -404,7 +403,6 @@ namespace SongBook.OwnerDrawnControls
                         color = ForeColor;
                         if (item != null)
                         {
-                            item = (ListItem)Items[i];
                             font = item.Font;
                             color = item.ForeColor;
                         }
@@ -415,8 +413,6 @@ namespace SongBook.OwnerDrawnControls
                         Image image = ImageList.Images[item.ImageIndex];
                         if (image != null)
                         {
-                            ImageAttributes imageAttributes = new ImageAttributes();
-                            Rectangle imageSize = new Rectangle(0, y, image.Width, image.Height);
                             g.DrawImage(image, 0, y);
                             // The text is shifted right past the icon.
                             x += image.Width;

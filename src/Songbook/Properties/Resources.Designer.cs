@@ -1,4 +1,3 @@
-using SongBook.Properties;
 using System.ComponentModel;
 using System.Globalization;
 using System.Resources;
@@ -17,8 +16,7 @@ namespace SongBook.Properties
 			{
 				if (Resources._resMgr == null)
 				{
-					ResourceManager resMgr = new ResourceManager("SongBook.Properties.Resources", typeof(Resources).Assembly);
-					Resources._resMgr = resMgr;
+					Resources._resMgr = new ResourceManager("SongBook.Properties.Resources", typeof(Resources).Assembly);
 				}
 				return Resources._resMgr;
 			}
