@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.Windows.Forms;
 using Microsoft.WindowsCE.Forms;
 using System.Drawing.Drawing2D;

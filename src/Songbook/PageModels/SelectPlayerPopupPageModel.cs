@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
-using System.Collections.Generic;
 using Xamarin.Essentials;
 
 
