@@ -30,8 +30,6 @@ namespace SongBook
         // This method is called by the timer delegate.
         public void CheckStatus(Object stateInfo)
         {
-            GVector vector = m_HTCGSensor.GetGVector();
-
             HTCGSensorData sensorData = m_HTCGSensor.GetRawSensorData();
 
             double angleX = sensorData.AngleX;

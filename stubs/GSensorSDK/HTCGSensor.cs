@@ -1,21 +1,13 @@
 // Stand-in for GSensorSDK, the HTC G-sensor of the device. There is no sensor here: the
 // readings come from the file named by the environment variable GSENSOR, which holds
-// "AngleX AngleY" and optionally "X Y Z" after them, and is read anew on each call, so a
-// person can turn the "device" while the program runs. Without GSENSOR the constructor throws,
-// as on a device that has no sensor.
+// "AngleX AngleY", and is read anew on each call, so a person can turn the "device" while the
+// program runs. Without GSENSOR the constructor throws, as on a device that has no sensor.
 using System;
 using System.Globalization;
 using System.IO;
 
 namespace GSensorSDK
 {
-    public struct GVector
-    {
-        public double X;
-        public double Y;
-        public double Z;
-    }
-
     public struct HTCGSensorData
     {
         public double AngleX;
@@ -25,7 +17,7 @@ namespace GSensorSDK
     public class HTCGSensor
     {
         private readonly string readingsFile;
-        private double[] readings = new double[5];
+        private double[] readings = new double[2];
 
         public HTCGSensor()
         {
@@ -33,12 +25,6 @@ namespace GSensorSDK
             if (string.IsNullOrEmpty(readingsFile))
                 throw new InvalidOperationException("No G-sensor on this device.");
             Read();
-        }
-
-        public GVector GetGVector()
-        {
-            Read();
-            return new GVector { X = readings[2], Y = readings[3], Z = readings[4] };
         }
 
         public HTCGSensorData GetRawSensorData()
@@ -53,7 +39,7 @@ namespace GSensorSDK
             try
             {
                 string[] parts = File.ReadAllText(readingsFile).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-                double[] values = new double[5];
+                double[] values = new double[2];
                 for (int i = 0; i < parts.Length && i < values.Length; i++)
                     values[i] = double.Parse(parts[i], CultureInfo.InvariantCulture);
                 readings = values;
